@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DalteTor.Net.BaseTypes;
+using DalteTor.Net.Patterns;
 
 namespace DalteTor.Net.AllFrames
 {

@@ -76,7 +76,7 @@ namespace DalteTor.Net.BaseTypes
         /// </summary>
         private Service.ManagedCallbackDelegate           _cacheCallback;
         private readonly ColorImageStreamer               _colorImageStreamer;
-        private readonly AllFramesStreamer                _allFramesStreamer;
+        internal readonly AllFramesStreamer               _allFramesStreamer;
         private readonly MetadataCache                    _metadataCache;
         /// <summary>
         /// Only the color image streamer is added, so the dispatch loops and

@@ -1,5 +1,6 @@
 using System;
 using DalteTor.Net.BaseTypes;
+using DalteTor.Net.Patterns;
 
 namespace DalteTor.Net.ColorImage
 {

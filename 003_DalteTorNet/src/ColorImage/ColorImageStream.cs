@@ -64,7 +64,7 @@ namespace DalteTor.Net.ColorImage
             get { return _gestureArray; }
         }
 
-        internal void StoreColorImageData(FrameKey frameKey, long timeStamp, Patterns.Tuple<byte[], ImageWarnings> colorImageData)
+        internal void StoreColorImageData(FrameKey frameKey, long timeStamp, Tuple<byte[], ImageWarnings> colorImageData)
         {
             // Null data returns before any pool entry is checked out.
             if (colorImageData == null)

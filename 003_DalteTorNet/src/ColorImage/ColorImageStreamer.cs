@@ -80,7 +80,7 @@ namespace DalteTor.Net.ColorImage
                 return false;
             }
 
-            Patterns.Tuple<byte[], ImageWarnings> frameTuple = Patterns.Tuple.Create(_image, _warnings);
+            Tuple<byte[], ImageWarnings> frameTuple = Tuple.Create(_image, _warnings);
             
 
             _stream.StoreColorImageData(key, timestamp, frameTuple);

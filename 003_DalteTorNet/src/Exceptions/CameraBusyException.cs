@@ -1,16 +1,15 @@
-/*
- * An exception that carries only a message, passed straight through to Exception.
- */
 using System;
 
 namespace DalteTor.Net.Exceptions
 {
-    public class CameraBusyException : Exception
-    {
-        public CameraBusyException(string msg)
-            : base(msg)
-        {
+	// This exception is thrown when the camera is busy
 
-        }
-    }
+	[Serializable()]
+	public class CameraBusyException : GenericEngineErrorException
+	{
+		public CameraBusyException( string msg )
+			: base( msg )
+		{
+		}
+	}
 }

@@ -135,7 +135,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
 
         #endregion
 
-        internal void StoreSkeletonData(FrameKey frameKey, long timeStamp, KeyValuePair<int, Patterns.Tuple<int, DALTETOR_Joint_s[], FrameEdges, DALTETOR_ProcessStatus_e>>[] skeletonData)
+        internal void StoreSkeletonData(FrameKey frameKey, long timeStamp, KeyValuePair<int, Tuple<int, DALTETOR_Joint_s[], FrameEdges, DALTETOR_ProcessStatus_e>>[] skeletonData)
         {
             // A null batch stores nothing and checks out no entry.
             if (skeletonData == null)
@@ -218,7 +218,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
             {
                 // IsEnabled is set only after the AddGestures result has been passed through
                 // EngineErrorHandler.Handle.
-                EngineErrorHandler.Handle(Manager.Client.AddGestures(ClientID, this.Handleables.Length, this.Handleables), "Could not enable DataStream");
+                EngineErrorHandler.Handle(DalteTor.Net.Interop.Manager.Client.AddGestures(ClientID, this.Handleables.Length, this.Handleables), "Could not enable DataStream");
                 IsEnabled = true;
             }
         }
@@ -246,7 +246,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
 
             // The smoother and _isSmoothingEnabled are left as they are, so enabling again later
             // keeps the earlier smoothing and its parameters.
-            EngineErrorHandler.Handle(Manager.Client.RemoveGestures(ClientID, this.Handleables.Length, this.Handleables), "Could not disable DataStream");
+            EngineErrorHandler.Handle(DalteTor.Net.Interop.Manager.Client.RemoveGestures(ClientID, this.Handleables.Length, this.Handleables), "Could not disable DataStream");
             IsEnabled = false;
         }
 

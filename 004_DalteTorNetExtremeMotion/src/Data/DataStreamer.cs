@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 using DalteTor.Net.BaseTypes;
 using DalteTor.Net.Exceptions;
-using DalteTor.Net.ExtremeMotion.Interop.Manager;
 using DalteTor.Net.ExtremeMotion.Interop.Metadata;
 using DalteTor.Net.ExtremeMotion.Interop.Types;
 using DalteTor.Net.Interop.Manager;
 using DalteTor.Net.Interop.Metadata;
 using DalteTor.Net.Interop.Types;
 using DalteTor.Net.Patterns;
-using Tuple = DalteTor.Net.Patterns.Tuple;
+using Tuple = System.Tuple;
 
 namespace DalteTor.Net.ExtremeMotion.Data
 {
@@ -96,7 +95,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
 						//Even so, the metadata buffer will store head rotation
 						//We should reset the NextFrameEvent so that Next* methods will block on the stream only
 						//If its passed, this stream would be signaled no matter what, so NextAllFramesReady/Any would return the previous
-						if (!Properties.Instance.Platform.Equals(PlatformType.Local))
+						if (!SingletonBase<Properties>.Instance.Platform.Equals(PlatformType.Local))
 						{
 							_stream.NextFrameEvent.Reset();
 						}
@@ -109,7 +108,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
 			if (anyAvailable)
 			{
 				_stream.StoreSkeletonData(key, timestamp,
-					new[] { new KeyValuePair<int, DalteTor.Net.Patterns.Tuple<int, DALTETOR_Joint_s[], FrameEdges, DALTETOR_ProcessStatus_e>>(
+					new[] { new KeyValuePair<int, System.Tuple<int, DALTETOR_Joint_s[], FrameEdges, DALTETOR_ProcessStatus_e>>(
 						_trackingId, Tuple.Create(_skeletonProximity, _joints, _edges, _state)) });
 			}
 

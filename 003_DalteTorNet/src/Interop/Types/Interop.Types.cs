@@ -36,6 +36,13 @@ namespace DalteTor.Net.Interop.Types
         DALTETOR_MD_GESTURE_MOVEMENT_CARELESS_SWIPE_LEFT = 0x76, /* < See CgDalteTorSkeleton::onSwipeLeftGestureCareless() */
         DALTETOR_MD_GESTURE_MOVEMENT_CARELESS_SWIPE_RIGHT = 0x77, /* < See CgDalteTorSkeleton::onSwipeRightGestureCareless() */
 
+        // Names the SDK's streams use for the skeleton elements below.
+        DALTETOR_MD_GESTURE_SKELETON = DALTETOR_MD_SKELETON_JOINTS,
+        DALTETOR_MD_GESTURE_HEAD_ROTATION = DALTETOR_MD_SKELETON_HEAD,
+        DALTETOR_MD_GESTURE_META_DATA_RAW = DALTETOR_MD_SKELETON_STATE,
+        DALTETOR_MD_enSPECIAL_SKELETON = DALTETOR_MD_SKELETON_JOINTS,
+        DALTETOR_MD_enSPECIAL_PROC_STATUS = DALTETOR_MD_SKELETON_STATE,
+
         DALTETOR_MD_SKELETON_JOINTS = 0x1F4, /* < See CgDalteTorSkeleton::getJoints() */
         DALTETOR_MD_SKELETON_HEAD = 0x1F6, /* < See CgDalteTorSkeleton::getHeadPosture() */
         DALTETOR_MD_SKELETON_STATE = 0x1F7 /* < See CgDalteTorSkeleton::getSkeletonState() */
@@ -52,6 +59,8 @@ namespace DalteTor.Net.Interop.Types
         CLOSE_TO_EDGE_DOWN = 1, /* < Person is close to the down edge CLOSE_TO_EDGE_DOWN_TRESHOLD_TRUE, CLOSE_TO_EDGE_DOWN_TRESHOLD_FALSE */
         CLOSE_TO_EDGE_LEFT = 2, /* < Person is close to the left edge CLOSE_TO_EDGE_LEFT_TRESHOLD_TRUE, CLOSE_TO_EDGE_LEFT_TRESHOLD_FALSE */
         CLOSE_TO_EDGE_RIGHT = 3, /* < Person is close to the right edge CLOSE_TO_EDGE_RIGHT_TRESHOLD_TRUE, CLOSE_TO_EDGE_RIGHT_TRESHOLD_FALSE */
+        DALTETOR_WARNING_JOINTS_TOO_LEFT = CLOSE_TO_EDGE_LEFT,
+        DALTETOR_WARNING_JOINTS_TOO_RIGHT = CLOSE_TO_EDGE_RIGHT,
 
         LIGHT_LOW = 10, /* < There is light but it is low, posisble errors in tracking CLOSE_TO_EDGE_RIGHT_TRESHOLD_TRUE, CLOSE_TO_EDGE_RIGHT_TRESHOLD_FALSE */
         LIGHT_SATURATION = 11, /* < Sensor's light saturation but it is low, posisble errors in tracking LIGHT_SATURATION_TRESHOLD LIGHT_SATURATION_TRESHOLD*/
@@ -61,6 +70,8 @@ namespace DalteTor.Net.Interop.Types
 
         TOO_CLOSE_TO_CAMERA = 20, /* < Person is too close to the camera. CLOSE_TO_EDGE_RIGHT_TRESHOLD_TRUE, CLOSE_TO_EDGE_RIGHT_TRESHOLD_FALSE */
         TOO_FAR_FROM_CAMERA = 21, /* < Person is too far to the camera. TOO_FAR_FROM_CAMERA_TRESHOLD */
+        DALTETOR_WARNING_JOINTS_TOO_NEAR = TOO_CLOSE_TO_CAMERA,
+        DALTETOR_WARNING_JOINTS_TOO_FAR = TOO_FAR_FROM_CAMERA,
 
         TOO_CLOSE_TO_CAMERA_HOR_FOV = 22, /* < Person is too close to horisontal field of view. TOO_CLOSE_TO_CAMERA_HOR_FOV_TRESHOLD_D */
         LEFT_ARM_OUT_OF_CAMERA_HOR_FOV = 23, /* < Left arm is out of horisontal field of view. ARM_OUT_OF_CAMERA_HOR_FOV_TRESHOLD_D */

@@ -22,7 +22,7 @@ namespace DalteTor.Net.ExtremeMotion.Interop.Metadata
         /// </summary>
         private static bool isInternal()
         {
-            return Manager.Client.IsInternal();
+            return DalteTor.Net.Interop.Manager.Client.IsInternal();
         }
 
         internal static DALTETOR_ERROR_e DALTETOR_SDK_METADATA_GetSkeletonMetaData(byte[] metadata, int elementIndex, ref int skeletonId, ref int skeletonProximity, ref int numOfJoints, int maxNumOfJoints, ref DALTETOR_Joint_s joints)
