@@ -616,7 +616,7 @@ public class ManagerGame : MonoBehaviour {
 			managerGUI.FadeIn();
 			ChangeCourt();
 		}
-		if (stateNext == GameState.STATE_POINT || stateNext == GameState.STATE_POINT) {
+		if (stateNext == GameState.STATE_POINT || stateNext == GameState.STATE_POINT_SET) {
 			if(lastPointTeam == PlayerTeam.TEAM_A) {
 				managerAI.teams[0].SetState(TeamAI.TeamState.POINT_WIN);
 				managerAI.teams[1].SetState(TeamAI.TeamState.POINT_LOSE);
