@@ -886,7 +886,8 @@ public class ManagerMenu : MonoBehaviour
     //value to other functions.
     public void FillInputData()
     {
-        pointer = InputManager.GetVirtualPointerScreenPos();
+        //this frame's pointer: MenuCursor's copy is set in OnGUI, a frame late and off-screen while the button is up
+        pointer = InputManager.GetPointerScreenPos();
         clickOld = clickNew;
         clickNew = InputManager.GetPointerClick();
     }
