@@ -22,7 +22,9 @@ namespace UnityEngine
 		// Resources.Load(path) returns it; Instantiate copies it. A registered prefab is kept out of the scene.
 		public static void RegisterPrefab(string resourcePath, GameObject prefab) { RegisterPrefab(resourcePath, (Object)prefab); }
 
-		// Also takes assets (Texture2D, AudioClip, TextAsset, ...) that Resources.Load should return under a path.
+		// An asset (Texture2D, AudioClip, TextAsset, ...) that Resources.Load returns under the path.
+		public static void RegisterResource(string resourcePath, Object asset) { RegisterPrefab(resourcePath, asset); }
+
 		public static void RegisterPrefab(string resourcePath, Object prefab)
 		{
 			if (prefab is GameObject go)
@@ -38,6 +40,9 @@ namespace UnityEngine
 		internal static void RaiseSceneLoaded(string name) { SceneLoaded?.Invoke(name); }
 
 		public static void ResetAll() { Engine.ResetAll(); }
+
+		// Application.persistentDataPath: this when set, else $VOLLEY_DATA_DIR, else ~/.beachvolley.
+		public static string PersistentDataPath { get; set; }
 
 		static string s_resourcesFolder;
 		public static string ResourcesFolder
@@ -373,7 +378,7 @@ namespace UnityEngine
 					c.done = true;
 					continue;
 				}
-				if (c.lastFrame == Time.frameCount || Time.time < c.resumeAt || (c.waitFor != null && !c.waitFor.done))
+				if (c.lastFrame == Time.frameCount || Time.time < c.resumeAt - 1e-5f || (c.waitFor != null && !c.waitFor.done))
 					continue;
 				c.Advance();
 			}
@@ -702,12 +707,14 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static bool isLoadingLevel { get { return Engine.isLoadingLevel || Engine.pendingLevel != null; } }
 
-		// Where saved data goes: $VOLLEY_DATA_DIR, else ~/.beachvolley (created on first use).
+		// Where saved data goes: EngineHost.PersistentDataPath, else $VOLLEY_DATA_DIR, else ~/.beachvolley (created on first use).
 		public static string persistentDataPath
 		{
 			get
 			{
-				string dir = Environment.GetEnvironmentVariable("VOLLEY_DATA_DIR");
+				string dir = EngineHost.PersistentDataPath;
+				if (string.IsNullOrEmpty(dir))
+					dir = Environment.GetEnvironmentVariable("VOLLEY_DATA_DIR");
 				if (string.IsNullOrEmpty(dir))
 					dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".beachvolley");
 				Directory.CreateDirectory(dir);
