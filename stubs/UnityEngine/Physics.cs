@@ -105,8 +105,9 @@ namespace UnityEngine
 					bool was = touching.Contains(pair);
 					if (!moved && !was)
 						continue;
+					// a new contact is searched along the path; one that exists is kept only while the sphere still touches
 					Vector3 point, normal;
-					bool hit = Sweep(prev, cur, r, b, out point, out normal);
+					bool hit = was ? Touch(cur, r, b, out point, out normal) : Sweep(prev, cur, r, b, out point, out normal);
 					bool trigger = s.isTrigger || b.isTrigger;
 					if (hit)
 					{
