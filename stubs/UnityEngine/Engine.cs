@@ -124,9 +124,9 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> SceneObjects()
 		{
-			foreach (GameObject go in objects.ToArray())
-				if (InScene(go))
-					yield return go;
+			for (int i = 0; i < objects.Count; i++)
+				if (InScene(objects[i]))
+					yield return objects[i];
 		}
 
 		internal static void MarkPrefab(GameObject root)
@@ -449,7 +449,7 @@ namespace UnityEngine
 			isLoadingLevel = true;
 			try
 			{
-				foreach (GameObject go in SceneObjects())
+				foreach (GameObject go in new List<GameObject>(SceneObjects()))
 					if (go.transform.parentRaw == null && !go.keepOnLoad)
 						DestroyNow(go, true);
 				destroyQueue.RemoveAll(kv => kv.Key.destroyed);
