@@ -24,6 +24,7 @@ namespace Example
 		static void RegisterScenes()
 		{
 			MenuScenes.Register();
+			ArenaScene.Register();
 		}
 
 		public static int Run(string[] args, TextWriter log)
@@ -98,6 +99,7 @@ namespace Example
 					loaded = false;
 					EngineHost.Step();
 					wait--;
+					MatchLog.Frame(log);
 					if (loaded)
 					{
 						// this frame drew the scene before; the new one starts drawing next frame
