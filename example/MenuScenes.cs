@@ -26,7 +26,6 @@ namespace Example
 			EngineHost.RegisterScene("Menu", BuildMenu);
 
 			EngineHost.RegisterPrefab("Input/MouseInputPrefab", Prefab("MouseInputPrefab", typeof(MouseGameInput)));
-			EngineHost.RegisterPrefab("Input/XtrInputPrefab", Prefab("XtrInputPrefab", typeof(XtrGameInputManager)));
 			EngineHost.RegisterPrefab("Prefabs/ManagerTournament", Tournament(Prefab("ManagerTournament", typeof(ManagerTournament))));
 
 			// the flags the squad file names, plain, selected and disabled

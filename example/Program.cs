@@ -17,7 +17,11 @@ namespace Example
 	{
 		public static int Main(string[] args)
 		{
-			return Run(args, Console.Out);
+			int code = Run(args, Console.Out);
+			// the program closes: the engine sends OnApplicationQuit, which stops the camera's thread
+			Application.Quit();
+			EngineHost.Step();
+			return code;
 		}
 
 		// every scene builder and prefab the code loads by name is registered here
@@ -25,12 +29,14 @@ namespace Example
 		{
 			MenuScenes.Register();
 			ArenaScene.Register();
+			XtrScenes.Register();
 		}
 
 		public static int Run(string[] args, TextWriter log)
 		{
 			string scriptPath = null;
 			int maxFrames = 20000;
+			System.Diagnostics.Stopwatch wallClock = null;
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--frames" && i + 1 < args.Length)
@@ -42,6 +48,12 @@ namespace Example
 					Directory.CreateDirectory(args[++i]);
 					EngineHost.PersistentDataPath = Path.GetFullPath(args[i]);
 				}
+				else if (args[i] == "--pose" && i + 1 < args.Length)
+				{
+					// the tracking stand-in plays this pose file from the camera's start, 30 lines a second
+					Environment.SetEnvironmentVariable("DALTETOR_POSE_FILE", Path.GetFullPath(args[++i]));
+					wallClock = System.Diagnostics.Stopwatch.StartNew();
+				}
 				else
 				{
 					scriptPath = args[i];
@@ -49,7 +61,7 @@ namespace Example
 			}
 			if (scriptPath == null)
 			{
-				log.WriteLine("usage: Example.exe SCRIPT [--frames N] [--data DIR]");
+				log.WriteLine("usage: Example.exe SCRIPT [--frames N] [--data DIR] [--pose FILE]");
 				return 2;
 			}
 			List<string[]> script = ReadScript(File.ReadAllLines(scriptPath));
@@ -97,6 +109,12 @@ namespace Example
 					}
 					frame++;
 					loaded = false;
+					// with a camera the frames keep the wall clock's pace, as the camera's frames do
+					int ahead = wallClock == null ? 0 : (int)(frame * 20L - wallClock.ElapsedMilliseconds); // a frame is 1/50 s
+					if (ahead > 0)
+					{
+						System.Threading.Thread.Sleep(ahead);
+					}
 					EngineHost.Step();
 					wait--;
 					MatchLog.Frame(log);
