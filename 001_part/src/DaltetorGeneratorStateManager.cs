@@ -7,6 +7,7 @@
  * On iOS, pausing stops it and resuming starts it again.
  */
 using System;
+using DalteTor.Net.ExtremeMotion;
 using DalteTor.Net.ExtremeMotion.Data;
 using DalteTor.Net;
 using DalteTor.Net.Exceptions;
@@ -81,7 +82,7 @@ public class DaltetorGeneratorStateManager : MonoBehaviour {
         PlatformType platform = getPlatformType();
         Debug.Log("Platform type detected: " + platform);
         //if platform is iOS then we go with bgr data else rgb data
-        ImageInfo.ImageFormat changeModeTo = platform.Equals(PlatformType.iOS) ? ImageInfo.ImageFormat.BGR : ImageInfo.ImageFormat.RGB;
+        ImageInfo.ImageFormat changeModeTo = platform.Equals(PlatformType.iOS) ? ImageInfo.ImageFormat.BGR : ImageInfo.ImageFormat.RGB888;
 
         // Initialize the Generator with:
         // - Image resolution of 640x480

@@ -280,7 +280,7 @@ public class ManagerMenu : MonoBehaviour
             foreach (MenuManagerItem l in i.buttons)
             {
                 l.menuPage = i.menuPage;
-                if (l.textLocalized != ManagerLanguages.eLocalizedStrings.PUBLIC_NULL)
+                if (l.textLocalized != ManagerLanguages.eLocalizedStrings.L_NONE)
                 {
                     l.text = ManagerLanguages.instance.L(l.textLocalized);
                 }
@@ -341,7 +341,7 @@ public class ManagerMenu : MonoBehaviour
             foreach (MenuManagerItem l in i.buttons)
             {
                 l.menuPage = i.menuPage;
-                if (l.textLocalized != ManagerLanguages.eLocalizedStrings.PUBLIC_NULL)
+                if (l.textLocalized != ManagerLanguages.eLocalizedStrings.L_NONE)
                 {
                     l.text = ManagerLanguages.instance.L(l.textLocalized);
 

@@ -225,7 +225,7 @@ public class ManagerMenu_xtr : MonoBehaviour
             squadButton.buttonId = Menu.ItemId.BUTTON_BG_MAIN+ id;
 			squadButton.isButton = false;
 			squadButton.isButtonActive = true;
-			squadButton.textLocalized = ManagerLanguages.eLocalizedStrings.L_TEAM_0+id;
+			squadButton.textLocalized = ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES+id;
 			squadButton.normalImage = managerTournament.m_Squads[id].m_Flag;
 			squadButton.selectImage = managerTournament.m_Squads[id].m_FlagSelected;
 			squadButton.disabledImage = managerTournament.m_Squads[id].m_FlagDisabled;
@@ -257,7 +257,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 			squadButton.buttonId = Menu.ItemId.BUTTON_BG_MAIN+pos;
 			squadButton.isButton = false;
 			squadButton.isButtonActive = true;
-			squadButton.textLocalized = ManagerLanguages.eLocalizedStrings.L_TEAM_0+id;
+			squadButton.textLocalized = ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES+id;
 			squadButton.normalImage = managerTournament.m_Squads[id].m_Flag;
 			squadButton.selectImage = managerTournament.m_Squads[id].m_FlagSelected;
 			squadButton.disabledImage = managerTournament.m_Squads[id].m_FlagDisabled;
@@ -280,7 +280,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 			MenuManagerItem squadButton = GetNextItemById(button);
 			if(squadButton!=null)
 			{
-				squadButton.textLocalized = ManagerLanguages.eLocalizedStrings.L_TEAM_0+id;
+				squadButton.textLocalized = ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES+id;
 				squadButton.normalImage = managerTournament.m_Squads[id].m_Flag;
 				squadButton.selectImage = managerTournament.m_Squads[id].m_FlagSelected;
 				squadButton.disabledImage = managerTournament.m_Squads[id].m_FlagDisabled;
@@ -299,7 +299,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 			{
 				pageItem.menuPage = menuPage.menuPage;
 				// refresh localized strings
-				if(pageItem.textLocalized != ManagerLanguages.eLocalizedStrings.L_NULL)
+				if(pageItem.textLocalized != ManagerLanguages.eLocalizedStrings.L_NONE)
 					pageItem.text = ManagerLanguages.instance.L(pageItem.textLocalized);
 			}
 		}
@@ -381,7 +381,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 				menuItem.menuPage = menuPage.menuPage;
 				menuItem.isButtonActive = true;
 				// setup localized strings
-				if(menuItem.textLocalized != ManagerLanguages.eLocalizedStrings.L_NULL)
+				if(menuItem.textLocalized != ManagerLanguages.eLocalizedStrings.L_NONE)
 					menuItem.text = ManagerLanguages.instance.L(menuItem.textLocalized);
 			}
 		}

@@ -379,12 +379,12 @@ public class PlayerAI : MonoBehaviour
 			float w = ManagerGame.instance.indicatorP1.width * GUI_SCALE;
 			float h = ManagerGame.instance.indicatorP1.height * GUI_SCALE;
 			
-			if (team.teamId == PlayerTeam.PLAYER_TEAM_A)
+			if (team.teamId == PlayerTeam.TEAM_A)
 				GUI.DrawTexture(new Rect(pos.x - w * 0.5f, pos.y - h * 0.5f, w, h), ManagerGame.instance.indicatorP1);
 			else
 				GUI.DrawTexture(new Rect(pos.x - w * 0.5f, pos.y - h * 0.5f, w, h), ManagerGame.instance.indicatorP2);
 		}
-		else if (ManagerGame.instance.managerGesture.m_Mode == ManagerGesture.GestureMode.MODE_1P)
+		else if (ManagerGame.instance.managerGesture.m_Mode == ManagerGesture.GestureMode.MODE_SINGLE)
 		{
 			Vector3 pos = Camera.main.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y + 2.5f, transform.position.z));
 			pos.y = Screen.height - pos.y;

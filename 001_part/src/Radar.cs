@@ -62,7 +62,7 @@ public class Radar : MonoBehaviour
 	
     void Start() {
         if (showImage) {
-		    ((GeneratorBase)Generator.Instance).ColorImageFrameReady += MyColorImageFrameReadyEventHandler;
+		    ((GeneratorBase)GeneratorSingleton.Instance).ColorImageFrameReady += MyColorImageFrameReadyEventHandler;
             buffer = new Texture2D(640, 480);
             SetRefreshRate(imagesPerSecond);
             imageDelay = 0.0f;
@@ -74,7 +74,7 @@ public class Radar : MonoBehaviour
         drawTex.Apply();
 		
 		// Register for data frame
-		Generator.Instance.DataFrameReady += MyDataFrameReady;
+		GeneratorSingleton.Instance.DataFrameReady += MyDataFrameReady;
 		
         float xRat = Screen.width / RefDimX;
         viewPos.x = viewPos.x * Screen.width - xRat * texDim.x / 2.0f;

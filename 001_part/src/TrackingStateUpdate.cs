@@ -10,7 +10,7 @@ public class TrackingStateUpdate : MonoBehaviour {
     String newTrackingStateSting = String.Empty;
 
     void Start () {
-        Generator.Instance.DataFrameReady += MyDataFrameReady;
+        GeneratorSingleton.Instance.DataFrameReady += MyDataFrameReady;
     }
     
 	private void MyDataFrameReady(object sender, DataFrameReadyEventArgs e) {

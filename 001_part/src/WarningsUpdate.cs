@@ -32,8 +32,8 @@ public class WarningsUpdate : MonoBehaviour
     /// </summary>
     private readonly Dictionary<FrameEdges, bool> frameEdgesWarnings = new Dictionary<FrameEdges, bool>
     {
-        { FrameEdges.Top, false },
-        { FrameEdges.Bottom, false },
+        { FrameEdges.Far, false },
+        { FrameEdges.Near, false },
         { FrameEdges.Left, false },
         { FrameEdges.Right, false }
     };
@@ -61,8 +61,8 @@ public class WarningsUpdate : MonoBehaviour
     /// </summary>
     private readonly Dictionary<object, Rect> locations = new Dictionary<object, Rect>
         {
-            { FrameEdges.Top      ,  new Rect(0, TOGGLE_START_Y, TOGGLE_WIDTH, TOGGLE_HEIGHT)},
-                { FrameEdges.Bottom   , new Rect(0, 65, TOGGLE_WIDTH, TOGGLE_HEIGHT)},
+            { FrameEdges.Far      ,  new Rect(0, TOGGLE_START_Y, TOGGLE_WIDTH, TOGGLE_HEIGHT)},
+                { FrameEdges.Near   , new Rect(0, 65, TOGGLE_WIDTH, TOGGLE_HEIGHT)},
                 { FrameEdges.Left     , new Rect(0, 80, TOGGLE_WIDTH, TOGGLE_HEIGHT)},
                 { FrameEdges.Right    , new Rect(0, 95, TOGGLE_WIDTH, TOGGLE_HEIGHT)},
                 { ImageWarnings.LowLight    , new Rect(0, 110, TOGGLE_WIDTH, TOGGLE_HEIGHT)},
@@ -100,12 +100,12 @@ public class WarningsUpdate : MonoBehaviour
                 var frameEdges = user.ClippedEdges;
                 lock (lockInstance)
                 {
-                    // ClippedEdges is a flag set that is tested bit by bit. For Top|Left, Top and
-                    // Left become true while Bottom and Right become false, so an edge warning
+                    // ClippedEdges is a flag set that is tested bit by bit. For Far|Left, Far and
+                    // Left become true while Near and Right become false, so an edge warning
                     // clears as soon as a frame no longer reports it.
-                    frameEdgesWarnings[FrameEdges.Top] = (frameEdges & FrameEdges.Top) != 0;
+                    frameEdgesWarnings[FrameEdges.Far] = (frameEdges & FrameEdges.Far) != 0;
                     frameEdgesWarnings[FrameEdges.Left] = (frameEdges & FrameEdges.Left) != 0;
-                    frameEdgesWarnings[FrameEdges.Bottom] = (frameEdges & FrameEdges.Bottom) != 0;
+                    frameEdgesWarnings[FrameEdges.Near] = (frameEdges & FrameEdges.Near) != 0;
                     frameEdgesWarnings[FrameEdges.Right] = (frameEdges & FrameEdges.Right) != 0;                    
                 }
             }
@@ -149,8 +149,8 @@ public class WarningsUpdate : MonoBehaviour
     {     
         // The table value is only displayed. A clipped top edge shows as "Too Far" and a clipped
         // bottom edge as "Too Near", while left and right show under their own names.
-        GUI.Toggle(locations[FrameEdges.Top], frameEdgesWarnings[FrameEdges.Top], "Too Far");
-        GUI.Toggle(locations[FrameEdges.Bottom], frameEdgesWarnings[FrameEdges.Bottom], "Too Near");
+        GUI.Toggle(locations[FrameEdges.Far], frameEdgesWarnings[FrameEdges.Far], "Too Far");
+        GUI.Toggle(locations[FrameEdges.Near], frameEdgesWarnings[FrameEdges.Near], "Too Near");
         GUI.Toggle(locations[FrameEdges.Left], frameEdgesWarnings[FrameEdges.Left], "Too Left");
         GUI.Toggle(locations[FrameEdges.Right], frameEdgesWarnings[FrameEdges.Right], "Too Right");
             GUI.Toggle(locations[ImageWarnings.LowLight], imageWarnings[ImageWarnings.LowLight], 

@@ -299,7 +299,7 @@ public class XtrGameInput : MonoBehaviour
             RightShoulder = jointPos[JointType.ShoulderRight];
             Hip = jointPos[JointType.HipCenter];
             sH = StartingHead;
-            Tracking = state == TrackingState.Active;
+            Tracking = state == TrackingState.Tracked;
             trackingString = state.ToString();
             mousePos.x = lockedMousePos.x;
             mousePos.y = lockedMousePos.y;
