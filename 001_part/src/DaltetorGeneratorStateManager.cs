@@ -81,8 +81,8 @@ public class DaltetorGeneratorStateManager : MonoBehaviour {
 
         PlatformType platform = getPlatformType();
         Debug.Log("Platform type detected: " + platform);
-        //if platform is iOS then we go with bgr data else rgb data
-        ImageInfo.ImageFormat changeModeTo = platform.Equals(PlatformType.iOS) ? ImageInfo.ImageFormat.BGR : ImageInfo.ImageFormat.RGB888;
+        //the SDK takes 24-bit RGB on every platform (it has no BGR format)
+        ImageInfo.ImageFormat changeModeTo = ImageInfo.ImageFormat.RGB888;
 
         // Initialize the Generator with:
         // - Image resolution of 640x480
