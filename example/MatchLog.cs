@@ -15,6 +15,7 @@ namespace Example
 		static int sets;
 		static int scoreA;
 		static int scoreB;
+	static bool paused;
 
 		public static void Frame(TextWriter log)
 		{
@@ -34,7 +35,11 @@ namespace Example
 			if(score.matches.Count != sets || score.currentMatch.scoreTeamA != scoreA || score.currentMatch.scoreTeamB != scoreB) {
 				Point(log, g, score);
 			}
-			if(g.stateCurrent != state) {
+			if(ManagerGame.paused != paused) {
+			paused = ManagerGame.paused;
+			log.WriteLine("[{0}] match: {1}", Time.frameCount, paused ? "paused" : "resumed");
+		}
+		if(g.stateCurrent != state) {
 				state = g.stateCurrent;
 				string message = "";
 				if(state == ManagerGame.GameState.STATE_POINT_SET || state == ManagerGame.GameState.STATE_POINT_MATCH || state == ManagerGame.GameState.STATE_CHANGE_COURT) {
@@ -68,8 +73,8 @@ namespace Example
 			} else if(ManagerGame.BallInsideField(ball)) {
 				reason = "in";
 			}
-			log.WriteLine(string.Format("[{9}] match: point {0} ({1}, {2} touches), referee {3}, crowd {4}, camera {5:0} deg off the ball; score {6}-{7}{8}",
-				team, reason, g.ballTouchesTotal, RefereeSign(), Crowd(), CameraOff(ball), scoreA, scoreB, set, Time.frameCount));
+			log.WriteLine(string.Format("[{9}] match: point {0} ({1}, {2} touches), referee {3}, crowd {4}, camera {5:0} deg off the ball, power bars {10}/{11}; score {6}-{7}{8}",
+				team, reason, g.ballTouchesTotal, RefereeSign(), Crowd(), CameraOff(ball), scoreA, scoreB, set, Time.frameCount, g.powerBarA.percValue, g.powerBarB.percValue));
 		}
 
 		// The text the match drew this frame.
