@@ -1,7 +1,7 @@
 /*
  * Keeps one persistent object that sets up, starts and stops the tracking Generator singleton
  * across scene loads. Awake lets only the first instance survive, caps the frame rate on mobile,
- * and initializes the Generator with a 640x480 image whose pixel order depends on the platform.
+ * and initializes the Generator with a 640x480 RGB image.
  * The first Update then starts the engine once, recording success in InitOk or a message in
  * InitErrorString, which the calibration popup reads. Quitting stops and shuts down the Generator.
  * On iOS, pausing stops it and resuming starts it again.
