@@ -1,7 +1,7 @@
 /*
  * Keeps one persistent object that sets up, starts and stops the tracking Generator singleton
  * across scene loads. Awake lets only the first instance survive, caps the frame rate on mobile,
- * and initializes the Generator with a 640x480 RGB image.
+ * and initializes the Generator with a 640x480 image whose pixel order depends on the platform.
  * The first Update then starts the engine once, recording success in InitOk or a message in
  * InitErrorString, which the calibration popup reads. Quitting stops and shuts down the Generator.
  * On iOS, pausing stops it and resuming starts it again.
@@ -81,8 +81,8 @@ public class DaltetorGeneratorStateManager : MonoBehaviour {
 
         PlatformType platform = getPlatformType();
         Debug.Log("Platform type detected: " + platform);
-        //the SDK takes 24-bit RGB on every platform (it has no BGR format)
-        ImageInfo.ImageFormat changeModeTo = ImageInfo.ImageFormat.RGB888;
+        //if platform is iOS then we go with bgr data else rgb data
+        ImageInfo.ImageFormat changeModeTo = platform.Equals(PlatformType.iOS) ? ImageInfo.ImageFormat.BGR : ImageInfo.ImageFormat.RGB;
 
         // Initialize the Generator with:
         // - Image resolution of 640x480

@@ -11,7 +11,9 @@ namespace DalteTor.Net
         public enum ImageFormat
         {
             RGB888,
-            RGBA8888
+            RGBA8888,
+            BGR,
+            RGB = RGB888
         }
 
         public ImageFormat Format { get; private set; }       // Color image format
