@@ -235,7 +235,7 @@ namespace DalteTor.Net.BaseTypes
                             if (streamingPolicy.Equals(StreamingPolicy.PUSH))
                             {
                                 _thread = new Thread(MainBackgroundThreadProc);
-                                _cacheCallback += OnCallBack;
+                                _cacheCallback = OnCallBack;
                             }
                             else 
                             {
