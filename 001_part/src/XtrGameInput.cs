@@ -358,6 +358,7 @@ public class XtrGameInputManager : GameInput {
 
     public override void doUpdate()
     {
+        GetComponent<DummyMenuCursor>().SetPos(MenuCursor.GetPos()); // the menu's pointer, in pixels, for the hold-still click
         if (!XtrGameInput.Tracking && InputManager.WantCalibration())
                 {	
 		    numTracked = 0;
@@ -505,13 +506,15 @@ public class XtrGameInputManager : GameInput {
     public override void ShowPointer(bool mode) { }
 	
 	
+	// the hold-still click of the simulated pointer on this input's object
 	public override float GetClick()
 	{
-		return 0f;
+		return GetComponent<DummyMenuCursor>().Clicked ? 1f : 0f;
 	}
 	
+	// MenuCursor holds the menu's pointer in screen pixels; callers read 0..1
 	public override Vector2 GetPointerPos()
 	{
-		return MenuCursor.GetPos();
+		return new Vector2(MenuCursor.GetPos().x / Screen.width, MenuCursor.GetPos().y / Screen.height);
 	}
 }
