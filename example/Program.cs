@@ -67,6 +67,8 @@ namespace Example
 			List<string[]> script = ReadScript(File.ReadAllLines(scriptPath));
 
 			int frame = 0;
+			answering = false;
+			answerKey = KeyCode.None;
 			MonoBehaviour menu = null;
 			Menu.MenuPageId page = Menu.MenuPageId.NONE;
 			bool loaded = false;
@@ -115,6 +117,7 @@ namespace Example
 					{
 						System.Threading.Thread.Sleep(ahead);
 					}
+					Answer();
 					EngineHost.Step();
 					wait--;
 					MatchLog.Frame(log);
@@ -209,6 +212,9 @@ namespace Example
 					return Math.Max(1, (int)Math.Round(Number(w[1].TrimEnd('s')) / Time.fixedDeltaTime));
 				}
 				return Math.Max(1, int.Parse(w[1], CultureInfo.InvariantCulture));
+			case "answer":
+				answering = w.Length < 2 || w[1] != "off";
+				return 0;
 			case "screen":
 				log.WriteLine("[{0}] screen", frame);
 				PrintDraws(log);
@@ -216,6 +222,42 @@ namespace Example
 			default:
 				log.WriteLine("[{0}] unknown script command: {1}", frame, string.Join(" ", w));
 				return 0;
+			}
+		}
+
+		// `answer on`: the player answers what the match shows, holding the key (MouseGameInput's) of the first
+		// gesture icon the last frame drew (ArenaScene names each icon after its gesture), and no key while none is
+		// drawn; `answer off` lets go
+		static readonly Dictionary<string, KeyCode> gestureKeys = new Dictionary<string, KeyCode>
+		{
+			{ "UNDERARM", KeyCode.A }, { "OVERHAND", KeyCode.S }, { "BLOCK", KeyCode.S },
+			{ "ATTACK", KeyCode.D }, { "SERVE", KeyCode.D }, { "ATTACK_SUPER", KeyCode.Z },
+		};
+		static bool answering;
+		static KeyCode answerKey;
+
+		static void Answer()
+		{
+			KeyCode key = KeyCode.None;
+			List<GuiDraw> draws = EngineHost.LastFrameDraws;
+			for (int i = 0; answering && i < draws.Count; i++)
+			{
+				if (draws[i].Kind == "Texture" && gestureKeys.TryGetValue(draws[i].Text, out key))
+				{
+					break;
+				}
+			}
+			if (key != answerKey)
+			{
+				if (answerKey != KeyCode.None)
+				{
+					EngineHost.SetKey(answerKey, false);
+				}
+				if (key != KeyCode.None)
+				{
+					EngineHost.SetKey(key, true);
+				}
+				answerKey = key;
 			}
 		}
 
