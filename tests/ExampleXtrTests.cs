@@ -67,10 +67,11 @@ public class ExampleXtrTests
 	[InlineData("busy", L.L_XTR_INIT_BUSY)]
 	public void EngineStartsOrThePopupTellsWhy(string camera, L? error)
 	{
-		string log = Run("tests/data/pose_calibrate.txt", "wait 80\nscreen\n", camera);
+		string log = Run("tests/data/pose_calibrate.txt", "wait 80\nscreen\nwait 100\n", camera);
 
 		int at = After(log, "scene \"Menu_Xtr\" loaded", 0);
-		Assert.Equal(error == null, DaltetorGeneratorStateManager.InitOk);
+		// InitOk is cleared again when the program quits: the log tells whether Start succeeded
+		Assert.Equal(error == null, log.Contains("GeneratorSingleton.Instance.Start() completed"));
 		if (error == null)
 		{
 			After(log, "page MAIN", at);
