@@ -74,16 +74,22 @@ public class ExampleMatchTests
 	}
 
 	[Fact]
-	public void TimedKeysAndGestureIconsMakeTheTouchesSucceedAndFillThePowerBar()
+	public void TimedKeysAndGestureIconsMakeTheTouchesSucceedFillThePowerBarAndAFullBarGivesTheSuperAttack()
 	{
-		// the serve pressed early with D, then A, S, D and Z one after the other: team A's touches
-		// succeed and each early one adds to the power bar until it is full
-		MatchCollection keys = Points(Run("match_keys.txt"));
+		// each key pressed early as its icon comes up (D serve, A bump, S set, D spike): team A's touches
+		// succeed and each early one adds to power bar A
+		string log = Run("match_keys.txt");
+		MatchCollection keys = Points(log);
 		Assert.Equal("TEAM_A", keys[0].Groups[1].Value);
 		Assert.True(int.Parse(keys[0].Groups[3].Value) > 1);
 		Assert.Equal("1", keys[0].Groups[8].Value);
-		Assert.True(int.Parse(keys[keys.Count - 1].Groups[8].Value) >= 3);
-		Assert.True(ManagerGame.instance.powerBarA.IsFilled());
+		Assert.True(int.Parse(keys[keys.Count - 2].Groups[8].Value) >= 3, log);
+		// with the bar full, the set to member 0 far enough away brings up the super attack icon; Z plays it:
+		// a sure point inside the court, and the bar is spent
+		int at = After(log, "] screen", 0);
+		Assert.Contains("Texture \"ATTACK_SUPER\"", log.Substring(at, log.IndexOf("\n[", at, StringComparison.Ordinal) - at));
+		Match super = keys[keys.Count - 1];
+		Assert.Equal("TEAM_A in 0", super.Groups[1].Value + " " + super.Groups[2].Value + " " + super.Groups[8].Value);
 
 		// the serve icon clicked early instead
 		MatchCollection icons = Points(Run("match_icons.txt"));
