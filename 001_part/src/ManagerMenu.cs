@@ -923,6 +923,7 @@ public class ManagerMenu : MonoBehaviour
         gameManager.levelArcadeCount = 0;
         gameManager.loadedFromMenu = true;
         gameManager.levelName = GetLevelNameById(gameManager.levelArcadeCount);
+        gameManager.levelDifficulty = ManagerGame.GameplayDifficulty.EASY; // the first stage's difficulty, as GoNextTournamentGame sets it
 
         //prepare the next match to be played
         managerTournament.ResetTournament(gameManager.chooseTeamA);

@@ -1065,6 +1065,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 		gameManager.levelArcadeCount = 0;
 		gameManager.loadedFromMenu = true;
 		gameManager.levelName = GetLevelNameById(gameManager.levelArcadeCount);
+		gameManager.levelDifficulty = ManagerGame.GameplayDifficulty.EASY; // the first stage's difficulty, as GoNextTournamentGame sets it
 		managerTournament.ResetTournament(gameManager.chooseTeamA);
 		managerTournament.GetNextMatchToBePlayed(ref gameManager.chooseTeamA, ref gameManager.chooseTeamB);
 		SaveStatus();
