@@ -171,6 +171,44 @@ public class TrackingTests
 		}
 	}
 
+	// The engine's warning codes fold into the image and stream flag sets; saturation sets none.
+	[Fact]
+	public void EngineWarningsFoldIntoImageAndStreamWarnings()
+	{
+		var warnings = new List<ImageWarnings>();
+		EventHandler<ColorImageFrameReadyEventArgs> onColor = (sender, e) =>
+		{
+			using (var frame = e.OpenFrame() as ColorImageFrame)
+			{
+				lock (warnings)
+				{
+					warnings.Add(frame.Warnings);
+				}
+			}
+		};
+		var generator = Initialize("tracking_warnings.txt");
+		try
+		{
+			generator.ColorImageFrameReady += onColor;
+			generator.Start();
+			Wait(() => { lock (warnings) { return warnings.Count > 0; } });
+			ImageWarnings image;
+			ImageStreamWarnings stream;
+			ImageWarningsParser.GetImageWarnings(out image, out stream);
+			Assert.Equal(ImageWarnings.LightLow | ImageWarnings.TooManyPeople | ImageWarnings.StrongBacklighting, image);
+			Assert.Equal(ImageStreamWarnings.EnvironmentChanged | ImageStreamWarnings.LowFrameRate, stream);
+			lock (warnings)
+			{
+				Assert.Equal(image, warnings.Last());
+			}
+		}
+		finally
+		{
+			generator.ColorImageFrameReady -= onColor;
+			generator.Shutdown();
+		}
+	}
+
 	[Theory]
 	[InlineData("absent", typeof(CameraAbsentException))]
 	[InlineData("busy", typeof(CameraBusyException))]
