@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using DalteTor.Net.Patterns;
 using UnityEngine;
@@ -105,7 +106,50 @@ public class ExampleXtrTests
 	}
 
 	// one run for the next two jobs: calibration, a quick match set up by pointing, then the match by poses
-	static readonly Lazy<string> quickMatch = new Lazy<string>(() => Run("example/pose.txt", "wait 45s\n"));
+	static readonly Lazy<string> quickMatch = new Lazy<string>(() =>
+	{
+		Action<string> watch = name =>
+		{
+			if (name == "JamaicaAndroid")
+			{
+				new GameObject("GestureWatch").AddComponent<GestureWatch>();
+			}
+		};
+		EngineHost.SceneLoaded += watch;
+		try
+		{
+			return Run("example/pose.txt", "wait 45s\n");
+		}
+		finally
+		{
+			EngineHost.SceneLoaded -= watch;
+		}
+	});
+
+	// after each frame's update in the match: the pose ManagerGesture compares with each open window during play
+	// (InputManager.GetCurrentPose for team A), and team A's windows a pose matched in time, with the action they wait for
+	class GestureWatch : MonoBehaviour
+	{
+		public static readonly HashSet<InputManager.GestureAction> Read = new HashSet<InputManager.GestureAction>();
+		public static readonly HashSet<string> Matched = new HashSet<string>();
+
+		void LateUpdate()
+		{
+			ManagerGesture g = ManagerGame.instance.managerGesture;
+			if (ManagerGame.instance.stateCurrent == ManagerGame.GameState.STATE_GAME)
+			{
+				Read.Add(InputManager.GetCurrentPose(0));
+			}
+			foreach (ManagerGesture.GestureActions a in new[] { g.m_Underarm, g.m_Overhand, g.m_Block, g.m_Attack, g.m_Serve, g.m_AttackSuper })
+			{
+				ManagerGesture.GestureActions.GestureActionsState s = a.actionState1;
+				if (s.matched && s.matchedTimer > 0f && s.timer <= a.timerMax)
+				{
+					Matched.Add(a.action + " " + s.gestureType + (s.success ? " success" : " failed"));
+				}
+			}
+		}
+	}
 
 	[Fact]
 	public void HandPointsAndHoldsStillToSetUpAQuickMatch()
@@ -135,11 +179,16 @@ public class ExampleXtrTests
 	[Fact]
 	public void PosesPlayTheMatchWarningsPauseLostTrackingResets()
 	{
-		// no key and no click in the match: team A's power bar fills only from gestures matched by poses
+		// no key and no click in the match: example/pose.txt holds underarm, block, attack and super attack in turn
 		string log = quickMatch.Value;
 		int at = After(log, "scene \"JamaicaAndroid\" loaded", 0);
 		at = After(log, "match: STATE_GAME", at);
+		// the serve window waits for ATTACK, the D key's action: the attack pose matched it early, which fills power bar A
+		Assert.Contains("SERVE ATTACK success", GestureWatch.Matched);
 		After(log, "power bars 1/", at);
+		// in play ManagerGesture reads each pose as the action its key gives: underarm A, block S, attack D, super attack Z
+		Assert.Superset(new HashSet<InputManager.GestureAction> { InputManager.GestureAction.UNDERARM, InputManager.GestureAction.BLOCK,
+			InputManager.GestureAction.ATTACK, InputManager.GestureAction.ATTACK_SUPER }, GestureWatch.Read);
 
 		log = Run("tests/data/pose_warning.txt", "wait 5s\nscreen\n");
 		at = After(log, "page MAIN", 0);
