@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static LogAssert;
 
 // The match jobs, each driven from the start through the start program with an input script from
 // tests/data (the menus with the mouse: QUICK GAME, MEDIUM, the first two teams, MEN, the first arena).
@@ -22,13 +23,6 @@ public class ExampleMatchTests
 
 	// One whole quick match, holding A: the jobs that need many points read the same run.
 	static readonly Lazy<string> fullMatch = new Lazy<string>(() => Run("match.txt"));
-
-	static int After(string log, string text, int from)
-	{
-		int i = log.IndexOf(text, from, StringComparison.Ordinal);
-		Assert.True(i >= 0, "missing after " + from + ": " + text + "\n" + log);
-		return i + text.Length;
-	}
 
 	static MatchCollection Points(string log)
 	{

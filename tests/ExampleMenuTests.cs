@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static LogAssert;
 
 // The menu jobs, each driven through the start program with an input script (screen 1024x768,
 // buttons at the centres the log prints).
@@ -18,13 +19,6 @@ public class ExampleMenuTests
 		StringWriter log = new StringWriter();
 		Assert.Equal(0, Example.Program.Run(new[] { path, "--data", Path.Combine(dir, "data") }, log));
 		return log.ToString();
-	}
-
-	static int After(string log, string text, int from)
-	{
-		int i = log.IndexOf(text, from, StringComparison.Ordinal);
-		Assert.True(i >= 0, "missing after " + from + ": " + text + "\n" + log);
-		return i + text.Length;
 	}
 
 	[Fact]

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
+using static LogAssert;
 
 // The tournament jobs, driven from the start through the start program with the input scripts of
 // tests/data (the mouse, the first team, MEN; the matches won by answering each gesture icon shown with its
@@ -43,13 +44,6 @@ public class ExampleTournamentTests
 	static readonly string saveDir = NewDir();
 	static readonly Lazy<Run> first = new Lazy<Run>(() => Play("tournament_new.txt", saveDir, 400000));
 	static readonly Lazy<Run> rest = new Lazy<Run>(() => { Assert.NotNull(first.Value); return Play("tournament_continue.txt", saveDir, 400000); });
-
-	static int After(string log, string text, int from)
-	{
-		int i = log.IndexOf(text, from, StringComparison.Ordinal);
-		Assert.True(i >= 0, "missing after " + from + ": " + text + "\n" + log);
-		return i + text.Length;
-	}
 
 	static ManagerTournament.TournamentPlays PlayersMatch(List<ManagerTournament.TournamentPlays> plays, int stage)
 	{

@@ -4,6 +4,7 @@ using System.IO;
 using DalteTor.Net.Patterns;
 using UnityEngine;
 using Xunit;
+using static LogAssert;
 using L = ManagerLanguages.eLocalizedStrings;
 
 // The camera path, each job driven through the start program: the input script picks CAMERA on the
@@ -48,13 +49,6 @@ public class ExampleXtrTests
 			Environment.SetEnvironmentVariable("DALTETOR_CAMERA", null);
 		}
 		return log.ToString();
-	}
-
-	static int After(string log, string text, int from)
-	{
-		int i = log.IndexOf(text, from, StringComparison.Ordinal);
-		Assert.True(i >= 0, "missing after " + from + ": " + text + "\n" + log);
-		return i + text.Length;
 	}
 
 	static string Text(L id)
