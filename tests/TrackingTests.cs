@@ -160,7 +160,8 @@ public class TrackingTests
 				Assert.Equal(new byte[] { 255, 255, 255 }, pixels.Skip(head).Take(3).ToArray());
 				Assert.Equal(new byte[] { 40, 60, 90 }, pixels.Take(3).ToArray());
 				Assert.Equal(ImageWarnings.None, first.Item6);
-				Assert.True(images.Zip(images.Skip(1), (a, b) => a.Item1 < b.Item1).All(x => x));
+				// The stream reads the engine's last picture, which may already be the one a later signal announces.
+				Assert.True(images.Zip(images.Skip(1), (a, b) => a.Item1 <= b.Item1).All(x => x));
 			}
 		}
 		finally
