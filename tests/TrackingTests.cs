@@ -100,7 +100,8 @@ public class TrackingTests
 			Assert.Equal(0.66f, up.Joints[JointType.ElbowRight].skeletonPoint.ImgCoordNormHorizontal, 3);
 			Assert.Equal(0.25f, up.Joints[JointType.ElbowRight].skeletonPoint.ImgCoordNormVertical, 3);
 			Assert.Equal(2.5f, up.Proximity.SkeletonProximity, 3);
-			Assert.True(frames.Zip(frames.Skip(1), (a, b) => a.Frame < b.Frame).All(x => x));
+			// The stream reads the latest record, which may already be the one a later signal announces.
+			Assert.True(frames.Zip(frames.Skip(1), (a, b) => a.Frame <= b.Frame).All(x => x));
 
 			// Reset plays the calibration again; frame numbers go on growing.
 			int before = Snapshot(seen).Length;
