@@ -18,8 +18,9 @@
  * from the camera in metres. Then, optionally, the frame's process state (0 initial wait,
  * 1 background computation, 2 calibration, 3 steady, 4 steady with the user lost, i.e. joints not
  * tracked; 3 when left out), then up to 10 warning codes (DALTETOR_WARNING_e values, e.g. 21 too
- * far, 20 too near, 2 left edge, 3 right edge, 10 low light). The lines play one per frame, in
- * order, and the last one is held. Reset plays the file again from its first line.
+ * far, 20 too near, 2 left edge, 3 right edge, 10 low light). A line may begin with a count and
+ * '*' ("45* 0.5 0.6 2 ..."): that frame plays that many times; without it, once. The lines play
+ * one per frame, in order, and the last one is held. Reset plays the file again from its first line.
  */
 #include <math.h>
 #include <pthread.h>
@@ -96,6 +97,11 @@ static void load_poses(const char *path)
 	while (getline(&line, &cap, f) > 0) {
 		pose_t p = { .state = SS_STEADY };
 		char *s = line, *end;
+		long count = strtol(s, &end, 10);
+		if (end != s && *end == '*')
+			s = end + 1;
+		else
+			count = 1;
 		int n;
 		for (n = 0; n < NUM_JOINTS * 3; n++, s = end) {
 			p.joint[n / 3][n % 3] = strtof(s, &end);
@@ -113,11 +119,12 @@ static void load_poses(const char *path)
 				break;
 			p.warnings[p.nwarnings++] = (int32_t)v;
 		}
-		pose_t *grown = realloc(poses, (npose + 1) * sizeof(pose_t));
+		pose_t *grown = realloc(poses, (npose + count) * sizeof(pose_t));
 		if (grown == NULL)
 			break;
 		poses = grown;
-		poses[npose++] = p;
+		while (count-- > 0)
+			poses[npose++] = p;
 	}
 	free(line);
 	fclose(f);
