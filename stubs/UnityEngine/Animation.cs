@@ -7,13 +7,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
 	public class AnimationClip : Object
 	{
 		// Settable in the stand-in: the host gives each placeholder clip its length.
 		public float length { get; set; }
-		public WrapMode wrapMode { get; set; }
+		public WrapMode wrapMode { get; }
 	}
 
 	[Serializable]
@@ -30,17 +30,11 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 		public float time { get; set; }
 		public int layer { get; set; }
-		public bool enabled { get { return playing; } set { playing = value; } }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public WrapMode wrapMode
 		{
 			get { return m_wrapMode != WrapMode.Default ? m_wrapMode : clip != null ? clip.wrapMode : WrapMode.Default; }
 			set { m_wrapMode = value; }
-		}
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
 		}
 
 		internal void Stop()
@@ -58,8 +52,7 @@ namespace UnityEngine
 		AnimationClip m_clip;
 		[NonSerialized] HashSet<string> warned;
 
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
+		public WrapMode wrapMode { get; }
 
 		// The default clip; setting it also adds its state.
 		public AnimationClip clip
@@ -83,8 +76,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-
-		public bool isPlaying { get { return states.Exists(s => s.playing); } }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -162,25 +153,11 @@ namespace UnityEngine
 			s.fadeSpeed = speed;
 		}
 
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState s = Get(animation);
-			if (s == null)
-				return;
-			s.playing = true;
-			s.targetWeight = targetWeight;
-			s.fadeSpeed = fadeLength > 0f ? 1f / fadeLength : 0f;
-			if (fadeLength <= 0f)
-				s.weight = targetWeight;
-		}
-
 		public void Stop()
 		{
 			foreach (AnimationState s in states)
 				s.Stop();
 		}
-
-		public void Stop(string name) { this[name]?.Stop(); }
 
 		public void Rewind(string name)
 		{

@@ -35,7 +35,6 @@ namespace UnityEngine
 		public static void LoadScene(string name) { Engine.LoadScene(name); }
 		public static void Step() { Engine.Step(); }
 		public static bool QuitRequested { get { return Engine.quitRequested; } }
-		public static string LoadedLevelName { get { return Engine.loadedLevelName; } }
 		public static event Action<string> SceneLoaded;
 		internal static void RaiseSceneLoaded(string name) { SceneLoaded?.Invoke(name); }
 
@@ -45,11 +44,7 @@ namespace UnityEngine
 		public static string PersistentDataPath { get; set; }
 
 		static string s_resourcesFolder;
-		public static string ResourcesFolder
-		{
-			get { return s_resourcesFolder ?? (s_resourcesFolder = FindResourcesFolder()); }
-			set { s_resourcesFolder = value; Engine.resourceCache.Clear(); }
-		}
+		public static string ResourcesFolder { get { return s_resourcesFolder ?? (s_resourcesFolder = FindResourcesFolder()); } }
 
 		static string FindResourcesFolder()
 		{
@@ -69,7 +64,6 @@ namespace UnityEngine
 		public static void SetMousePosition(float x, float y) { Input.pendingMouse = new Vector3(x, y, 0f); }
 		public static void SetMouseButton(int button, bool down) { Input.queue.Add(new KeyValuePair<int, bool>(-1 - button, down)); }
 		public static void SetKey(KeyCode key, bool down) { Input.queue.Add(new KeyValuePair<int, bool>((int)key, down)); }
-		public static void TypeText(string s) { Input.pendingText += s; }
 
 		// What the last finished frame drew in OnGUI (Repaint pass only), in order.
 		public static List<GuiDraw> LastFrameDraws { get; internal set; } = new List<GuiDraw>();
@@ -83,9 +77,6 @@ namespace UnityEngine
 		public string Kind;
 		public Rect Rect;
 		public string Text;
-		public bool Enabled;
-
-		public override string ToString() { return Kind + " " + Rect + " \"" + Text + "\"" + (Enabled ? "" : " (disabled)"); }
 	}
 
 	internal static class Engine
@@ -105,9 +96,7 @@ namespace UnityEngine
 		internal static int building;
 		internal static bool quitRequested;
 		static bool quitSent;
-		internal static string loadedLevelName = "";
 		internal static int loadedLevel = -1;
-		internal static bool isLoadingLevel;
 		internal static string pendingLevel;
 		internal static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
 		static int behaviourOrder;
@@ -446,14 +435,12 @@ namespace UnityEngine
 				return;
 			}
 			loopDepth++;
-			isLoadingLevel = true;
 			try
 			{
 				foreach (GameObject go in new List<GameObject>(SceneObjects()))
 					if (go.transform.parentRaw == null && !go.keepOnLoad)
 						DestroyNow(go, true);
 				destroyQueue.RemoveAll(kv => kv.Key.destroyed);
-				loadedLevelName = name;
 				loadedLevel = sceneOrder.IndexOf(name);
 				building++;
 				try
@@ -473,7 +460,6 @@ namespace UnityEngine
 			}
 			finally
 			{
-				isLoadingLevel = false;
 				loopDepth--;
 			}
 			foreach (AsyncOperation op in pendingOps.ToArray())
@@ -508,14 +494,12 @@ namespace UnityEngine
 			pendingLevel = null;
 			quitRequested = false;
 			quitSent = false;
-			loadedLevelName = "";
 			loadedLevel = -1;
 			Time.Reset();
 			Input.Reset();
 			Random.seed = Random.DefaultSeed;
 			Screen.SetResolution(1024, 768, false);
 			GUI.Reset();
-			AudioSource.playedClips.Clear();
 			Physics.Reset();
 			EngineHost.LastFrameDraws = new List<GuiDraw>();
 		}
@@ -666,7 +650,7 @@ namespace UnityEngine
 		static float s_timeScale = 1f;
 
 		public static float deltaTime { get { return inFixedStep ? s_fixedDeltaTime : s_deltaTime; } }
-		public static float fixedDeltaTime { get { return s_fixedDeltaTime; } set { s_fixedDeltaTime = value > 0f ? value : s_fixedDeltaTime; } }
+		public static float fixedDeltaTime { get { return s_fixedDeltaTime; } }
 		public static float timeScale { get { return s_timeScale; } set { s_timeScale = Math.Max(0f, value); } }
 		public static float time { get { return s_time; } }
 		public static float realtimeSinceStartup { get { return s_realtime; } }
@@ -678,18 +662,17 @@ namespace UnityEngine
 			s_time = 0f;
 			s_realtime = 0f;
 			s_fixedAccumulator = 0f;
-			s_fixedDeltaTime = 0.02f;
 			s_timeScale = 1f;
 			frameCount = 0;
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public enum SystemLanguage
 	{
 		Chinese = 6, Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23,
-		Portuguese = 28, Russian = 30, Spanish = 34, Swedish = 35, Unknown = 42
+		Portuguese = 28, Russian = 30, Spanish = 34, Swedish = 35
 	}
 
 	public sealed class AsyncOperation : YieldInstruction
@@ -703,9 +686,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
-		public static bool isLoadingLevel { get { return Engine.isLoadingLevel || Engine.pendingLevel != null; } }
 
 		// Where saved data goes: EngineHost.PersistentDataPath, else $VOLLEY_DATA_DIR, else ~/.beachvolley (created on first use).
 		public static string persistentDataPath
@@ -740,11 +720,9 @@ namespace UnityEngine
 	{
 		string m_text;
 
-		public TextAsset() { m_text = ""; }
 		public TextAsset(string text) { m_text = text ?? ""; }
 
 		public string text { get { return m_text; } }
-		public override string ToString() { return m_text; }
 	}
 
 	public static class Resources

@@ -1,5 +1,5 @@
 // Stand-in of the engine API (UnityEngine), headless: immediate-mode GUI. OnGUI runs once per GUI event (Layout, the
-// frame's mouse/key events, Repaint); what the Repaint pass draws is recorded into EngineHost.LastFrameDraws.
+// frame's mouse events, Repaint); what the Repaint pass draws is recorded into EngineHost.LastFrameDraws.
 // Controls are told apart by their order within the script's OnGUI call; a button fires when the mouse is released
 // over it after being pressed over it.
 using System;
@@ -7,13 +7,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
+	public enum EventType { MouseDown = 0, MouseUp = 1, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperCenter = 1, MiddleCenter = 4 }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Bold = 1 }
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill, ScaleToFit = 2 }
 
 	public sealed class Event
 	{
@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		public static Event current { get { return s_current; } internal set { s_current = value; } }
 		public EventType type { get; set; }
-		public int button { get; set; }
 		// GUI space: origin top-left, relative to the current group.
 		public Vector2 mousePosition
 		{
@@ -55,7 +54,6 @@ namespace UnityEngine
 	{
 		public string text;
 
-		public GUIContent() { text = ""; }
 		public GUIContent(string text) { this.text = text; }
 	}
 
@@ -105,7 +103,7 @@ namespace UnityEngine
 
 	public sealed class GUISkin : Object
 	{
-		public GUIStyle label { get; set; } = new GUIStyle();
+		public GUIStyle label { get; } = new GUIStyle();
 	}
 
 	public sealed class GUILayoutOption { GUILayoutOption() { } }
@@ -115,14 +113,13 @@ namespace UnityEngine
 		Material m_material;
 
 		public string text { get; set; } = "";
-		public Material material { get { return m_material ?? (m_material = new Material()); } set { m_material = value; } }
+		public Material material { get { return m_material ?? (m_material = new Material()); } }
 	}
 
 	public class GUITexture : Behaviour
 	{
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset { get; set; }
-		public Texture texture { get; set; }
 	}
 
 	public static class GUI
@@ -133,26 +130,26 @@ namespace UnityEngine
 		static List<GuiDraw> draws = new List<GuiDraw>();
 		static MonoBehaviour owner;
 		static int controlId;
-		static MonoBehaviour hotOwner, focusOwner;
-		static int hotId, focusId;
+		static MonoBehaviour hotOwner;
+		static int hotId;
 		internal static float layoutY;
 
 		public static Color color { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
 		public static int depth { get; set; }
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		public static GUISkin skin { get { return s_skin ?? (s_skin = new GUISkin()); } set { s_skin = value; } }
+		public static GUISkin skin { get { return s_skin ?? (s_skin = new GUISkin()); } }
 
 		internal static void Reset()
 		{
-			hotOwner = focusOwner = null;
+			hotOwner = null;
 			groups.Clear();
 			groupOffset = Vector2.zero;
 			draws = new List<GuiDraw>();
 			Event.current = new Event { type = EventType.Ignore };
 		}
 
-		// One frame of OnGUI calls: Layout, then each mouse press/release and typed text, then Repaint.
+		// One frame of OnGUI calls: Layout, then each mouse press/release, then Repaint.
 		internal static void RunFrame(MonoBehaviour[] all)
 		{
 			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
@@ -163,11 +160,9 @@ namespace UnityEngine
 			Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 			events.Add(new Event { type = EventType.Layout, mousePosition = mouse });
 			foreach (int b in Input.mouseDownEdges)
-				events.Add(new Event { type = EventType.MouseDown, button = b, mousePosition = mouse });
+				events.Add(new Event { type = EventType.MouseDown, mousePosition = mouse });
 			foreach (int b in Input.mouseUpEdges)
-				events.Add(new Event { type = EventType.MouseUp, button = b, mousePosition = mouse });
-			if (Input.frameText.Length > 0)
-				events.Add(new Event { type = EventType.KeyDown, mousePosition = mouse });
+				events.Add(new Event { type = EventType.MouseUp, mousePosition = mouse });
 			events.Add(new Event { type = EventType.Repaint, mousePosition = mouse });
 			draws = new List<GuiDraw>();
 			foreach (Event e in events)
@@ -220,7 +215,7 @@ namespace UnityEngine
 		static void Record(string kind, Rect screenRect, string text)
 		{
 			if (Event.current.type == EventType.Repaint)
-				draws.Add(new GuiDraw { Kind = kind, Rect = screenRect, Text = text ?? "", Enabled = enabled });
+				draws.Add(new GuiDraw { Kind = kind, Rect = screenRect, Text = text ?? "" });
 		}
 
 		static bool Over(Rect screenRect) { return screenRect.Contains(Event.current.rawMousePosition); }
@@ -301,37 +296,14 @@ namespace UnityEngine
 			return value;
 		}
 
-		// Typed text goes to the text field last clicked, or to the first one drawn when none was clicked.
+		// A press over the field is taken by it; the host types no text.
 		public static string TextField(Rect position, string text)
 		{
 			Rect sr = ToScreen(position);
 			Record("TextField", sr, text);
-			int id = ++controlId;
-			Event e = Event.current;
-			if (!enabled || owner == null)
-				return text;
-			if (e.type == EventType.MouseDown && Over(sr))
-			{
-				focusOwner = owner;
-				focusId = id;
-				e.Use();
-			}
-			else if (e.type == EventType.KeyDown && (focusOwner == null || (focusOwner == owner && focusId == id)))
-			{
-				focusOwner = owner;
-				focusId = id;
-				e.Use();
-				foreach (char ch in Input.frameText)
-				{
-					if (ch == '\b')
-					{
-						if (text.Length > 0)
-							text = text.Substring(0, text.Length - 1);
-					}
-					else if (ch != '\n' && ch != '\r')
-						text += ch;
-				}
-			}
+			++controlId;
+			if (enabled && owner != null && Event.current.type == EventType.MouseDown && Over(sr))
+				Event.current.Use();
 			return text;
 		}
 

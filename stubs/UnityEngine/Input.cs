@@ -1,16 +1,16 @@
 // Stand-in of the engine API (UnityEngine), headless: keyboard and mouse state fed by the host through EngineHost
-// (SetKey, SetMouseButton, SetMousePosition, TypeText) and applied at the start of each frame.
+// (SetKey, SetMouseButton, SetMousePosition) and applied at the start of each frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		None = 0, Escape = 27,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		A = 97, B, C, D, F = 102, G, H, J = 106, K, P = 112, Q, R, S, T, V = 118, W, Z = 122,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		F11 = 292, F12,
 		Mouse0 = 323, Mouse1, Mouse2
 	}
 
@@ -19,12 +19,9 @@ namespace UnityEngine
 		// queued changes: key code, or -1 - button for mouse buttons
 		internal static readonly List<KeyValuePair<int, bool>> queue = new List<KeyValuePair<int, bool>>();
 		internal static Vector3 pendingMouse;
-		internal static string pendingText = "";
-		internal static string frameText = "";
 		static Vector3 s_mouse;
 		static readonly HashSet<int> held = new HashSet<int>();
 		static readonly HashSet<int> down = new HashSet<int>();
-		static readonly HashSet<int> up = new HashSet<int>();
 
 		internal static readonly List<int> mouseDownEdges = new List<int>();
 		internal static readonly List<int> mouseUpEdges = new List<int>();
@@ -33,12 +30,9 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			down.Clear();
-			up.Clear();
 			mouseDownEdges.Clear();
 			mouseUpEdges.Clear();
 			s_mouse = pendingMouse;
-			frameText = pendingText;
-			pendingText = "";
 			List<KeyValuePair<int, bool>> later = new List<KeyValuePair<int, bool>>();
 			foreach (KeyValuePair<int, bool> e in queue)
 			{
@@ -62,7 +56,6 @@ namespace UnityEngine
 						continue;
 					}
 					held.Remove(e.Key);
-					up.Add(e.Key);
 					if (e.Key < 0)
 						mouseUpEdges.Add(-1 - e.Key);
 				}
@@ -76,19 +69,14 @@ namespace UnityEngine
 			queue.Clear();
 			held.Clear();
 			down.Clear();
-			up.Clear();
 			mouseDownEdges.Clear();
 			mouseUpEdges.Clear();
 			pendingMouse = s_mouse = Vector3.zero;
-			pendingText = frameText = "";
 		}
 
 		public static bool GetKey(KeyCode key) { return held.Contains((int)key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains((int)key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains((int)key); }
 		public static bool GetMouseButton(int button) { return held.Contains(-1 - button); }
-		public static bool GetMouseButtonDown(int button) { return down.Contains(-1 - button); }
-		public static bool GetMouseButtonUp(int button) { return up.Contains(-1 - button); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		// Screen pixels, origin bottom-left.

@@ -97,8 +97,8 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
-		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+		public override string name { get { return m_gameObject.name; } }
+		public string tag { get { return m_gameObject.tag; } }
 
 		public Animation animation { get { return m_gameObject.animation; } }
 		public AudioSource audio { get { return m_gameObject.audio; } }
@@ -240,9 +240,7 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_transform; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
-		public bool activeSelf { get { return activeSelfRaw; } }
 
 		public bool activeInHierarchy
 		{
@@ -396,7 +394,7 @@ namespace UnityEngine
 			get { return parentRaw != null ? Vector3.Scale(parentRaw.lossyScale, m_localScale) : m_localScale; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
@@ -441,7 +439,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
 		// A direct child by name, or a path of names separated by '/'.

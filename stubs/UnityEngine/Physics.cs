@@ -9,13 +9,13 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
+		public bool enabled { get; } = true;
+		public bool isTrigger { get; }
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
+		public Vector3 center { get; }
 		public float radius { get; set; } = 0.5f;
 
 		[NonSerialized] internal Vector3? lastCenter;
@@ -23,33 +23,26 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
+		public Vector3 center { get; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 
 	public struct ContactPoint
 	{
 		internal Vector3 m_point, m_normal;
-		internal Collider m_this, m_other;
+		internal Collider m_other;
 
 		public Vector3 point { get { return m_point; } }
 		// Points away from the other collider, towards this one.
 		public Vector3 normal { get { return m_normal; } }
-		public Collider thisCollider { get { return m_this; } }
 		public Collider otherCollider { get { return m_other; } }
 	}
 
 	public class Collision
 	{
-		internal Collider m_other;
 		internal ContactPoint[] m_contacts;
-		internal Vector3 m_relativeVelocity;
 
-		public Collider collider { get { return m_other; } }
-		public GameObject gameObject { get { return m_other.gameObject; } }
-		public Transform transform { get { return m_other.transform; } }
 		public ContactPoint[] contacts { get { return m_contacts; } }
-		public Vector3 relativeVelocity { get { return m_relativeVelocity; } }
 	}
 
 	public class InteractiveCloth : Component
@@ -96,7 +89,6 @@ namespace UnityEngine
 				bool moved = (cur - prev).sqrMagnitude > 1e-12f;
 				Vector3 ls = s.transform.lossyScale;
 				float r = s.radius * Math.Max(Math.Abs(ls.x), Math.Max(Math.Abs(ls.y), Math.Abs(ls.z)));
-				Vector3 velocity = (cur - prev) / Time.fixedDeltaTime;
 				foreach (BoxCollider b in boxes)
 				{
 					if (b.gameObject == s.gameObject || !Live(s) || !Live(b))
@@ -121,8 +113,8 @@ namespace UnityEngine
 						}
 						else
 						{
-							Deliver(s.gameObject, "OnCollision" + phase, MakeCollision(s, b, point, normal, velocity));
-							Deliver(b.gameObject, "OnCollision" + phase, MakeCollision(b, s, point, -normal, -velocity));
+							Deliver(s.gameObject, "OnCollision" + phase, MakeCollision(b, point, normal));
+							Deliver(b.gameObject, "OnCollision" + phase, MakeCollision(s, point, -normal));
 						}
 					}
 					else if (was)
@@ -135,8 +127,8 @@ namespace UnityEngine
 						}
 						else
 						{
-							Deliver(s.gameObject, "OnCollisionExit", MakeCollision(s, b, point, normal, velocity));
-							Deliver(b.gameObject, "OnCollisionExit", MakeCollision(b, s, point, -normal, -velocity));
+							Deliver(s.gameObject, "OnCollisionExit", MakeCollision(b, point, normal));
+							Deliver(b.gameObject, "OnCollisionExit", MakeCollision(s, point, -normal));
 						}
 					}
 				}
@@ -144,14 +136,9 @@ namespace UnityEngine
 			}
 		}
 
-		static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 velocity)
+		static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal)
 		{
-			return new Collision
-			{
-				m_other = other,
-				m_relativeVelocity = velocity,
-				m_contacts = new[] { new ContactPoint { m_point = point, m_normal = normal, m_this = self, m_other = other } }
-			};
+			return new Collision { m_contacts = new[] { new ContactPoint { m_point = point, m_normal = normal, m_other = other } } };
 		}
 
 		static void Deliver(GameObject go, string message, object arg)

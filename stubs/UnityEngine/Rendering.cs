@@ -1,5 +1,5 @@
 // Stand-in of the engine API (UnityEngine), headless: rendering and audio as plain holders. Nothing is drawn or heard;
-// textures keep their pixels, materials their properties, and audio sources record what they played.
+// textures keep their pixels, materials their properties, and audio sources know whether they play.
 using System;
 using System.Collections.Generic;
 
@@ -59,17 +59,9 @@ namespace UnityEngine
 		[NonSerialized] Dictionary<string, object> properties = new Dictionary<string, object>();
 
 		internal Material() { shader = new Shader(); }
-		public Material(Shader shader) { this.shader = shader; }
-
-		public Material(Material source)
-		{
-			shader = source.shader;
-			properties = new Dictionary<string, object>(source.properties);
-			name = source.name;
-		}
 
 		public Shader shader { get; set; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { set { SetColor("_Color", value); } }
 
 		public bool HasProperty(string propertyName) { return properties.ContainsKey(propertyName) || propertyName == "_Color" || propertyName == "_MainTex"; }
 
@@ -97,11 +89,7 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 
-		public Material[] materials
-		{
-			get { return m_materials ?? (m_materials = new[] { new Material() }); }
-			set { m_materials = value; }
-		}
+		public Material[] materials { get { return m_materials ?? (m_materials = new[] { new Material() }); } }
 
 		public Material material
 		{
@@ -167,14 +155,10 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		// Every clip any source started (Play or PlayOneShot), in order.
-		public static readonly List<AudioClip> playedClips = new List<AudioClip>();
-
 		float playTime = -1f;
 
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
-		public bool loop { get; set; }
+		public bool loop { get; }
 
 		public bool isPlaying { get { return playTime >= 0f; } }
 
@@ -183,19 +167,12 @@ namespace UnityEngine
 			if (clip == null)
 				return;
 			playTime = 0f;
-			playedClips.Add(clip);
 		}
-
-		public void Stop() { playTime = -1f; }
 
 		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip == null)
-			{
 				Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
-				return;
-			}
-			playedClips.Add(clip);
 		}
 
 		internal void Advance(float dt)
