@@ -54,7 +54,6 @@ typedef struct {
 	int size[QUEUE_DEPTH];
 	int head, count;
 	uint8_t last[MD_MAX_SIZE];
-	int lastsize;
 } client_t;
 
 typedef struct {
@@ -140,8 +139,6 @@ static void draw_image(const pose_t *p)
 			px[0] = 40;
 			px[1] = (uint8_t)(60 + 120 * y / h);
 			px[2] = (uint8_t)(90 + 60 * x / w);
-			if (bpp > 3)
-				px[3] = 255;
 		}
 	}
 	for (int j = 0; p != NULL && j < NUM_JOINTS; j++) {
@@ -194,13 +191,6 @@ static int build_record(const client_t *c, uint8_t *r, const pose_t *p, int stat
 		w = put_element(w, MD_SKELETON, &s, sizeof(s));
 		n++;
 	}
-	if (p != NULL && subscribed(c, MD_HEAD)) {
-		/* bank: the head's lean from the shoulder centre, in degrees */
-		float bank = atan2f(p->joint[3][0] - p->joint[2][0], p->joint[2][1] - p->joint[3][1]) * 180.0f / (float)M_PI;
-		struct { int32_t id; float heading, attitude, bank; } hr = { 1, 0.0f, 0.0f, bank };
-		w = put_element(w, MD_HEAD, &hr, sizeof(hr));
-		n++;
-	}
 	if (subscribed(c, MD_STATE)) {
 		w = put_element(w, MD_STATE, &state, 4);
 		n++;
@@ -238,7 +228,6 @@ static int make_frame(call_t *calls)
 		int size = c->used ? build_record(c, c->last, p, state, ts) : 0;
 		if (size == 0)
 			continue;
-		c->lastsize = size;
 		if (c->count == QUEUE_DEPTH) {
 			c->head = (c->head + 1) % QUEUE_DEPTH;
 			c->count--;
@@ -299,9 +288,7 @@ static client_t *client(int32_t id)
 int DALTETOR_SDK_SERVICE_Init(uint32_t password, int32_t range, const SImageInfo *imageInfo, const uint8_t *control)
 {
 	pthread_mutex_lock(&lock);
-	info = imageInfo != NULL ? *imageInfo : (SImageInfo){ 640, 480, 1920, 24, 0 };
-	if (info.bitsPerPixel < 24)
-		info.bitsPerPixel = 24;
+	info = *imageInfo;
 	image_size = (size_t)info.width * info.height * (info.bitsPerPixel / 8);
 	free(image);
 	image = calloc(image_size, 1);
@@ -363,19 +350,6 @@ int DALTETOR_SDK_SERVICE_Reset(void)
 	pthread_mutex_lock(&lock);
 	pos = 0;
 	pthread_mutex_unlock(&lock);
-	return DALTETOR_ERROR_OK;
-}
-
-int DALTETOR_SDK_SERVICE_GetVersion(char *buffer, int32_t length)
-{
-	if (buffer == NULL || length <= 0)
-		return DALTETOR_ERROR_GENERIC;
-	snprintf(buffer, length, "tracking stand-in 1.0");
-	return DALTETOR_ERROR_OK;
-}
-
-int DALTETOR_SDK_SERVICE_SetPowerLineFrequency(int32_t frequency)
-{
 	return DALTETOR_ERROR_OK;
 }
 
@@ -443,29 +417,6 @@ int GetMetadata(int32_t clientId, uint8_t *metadata, int32_t *remaining)
 	}
 	pthread_mutex_unlock(&lock);
 	return result;
-}
-
-int GetLastMetadata(int32_t clientId, uint8_t *metadata)
-{
-	int result = DALTETOR_ERROR_GENERIC;
-	pthread_mutex_lock(&lock);
-	client_t *c = client(clientId);
-	if (c != NULL && c->lastsize > 0) {
-		memcpy(metadata, c->last, c->lastsize);
-		result = DALTETOR_ERROR_OK;
-	}
-	pthread_mutex_unlock(&lock);
-	return result;
-}
-
-int GetImageById(uint32_t frameId, uint8_t *img)
-{
-	pthread_mutex_lock(&lock);
-	int found = image_id != 0 && frameId == image_id;
-	if (found)
-		memcpy(img, image, image_size);
-	pthread_mutex_unlock(&lock);
-	return found ? DALTETOR_ERROR_OK : DALTETOR_ERROR_GENERIC;
 }
 
 int GetLastImageEx(uint8_t *img, uint32_t *frameId, uint32_t *timestamp)

@@ -83,18 +83,6 @@ int DALTETOR_SDK_METADATA_GetSkeletonMetaData(const uint8_t *md, int32_t index, 
 	return DALTETOR_ERROR_OK;
 }
 
-int DALTETOR_SDK_METADATA_GetHeadRotation(const uint8_t *md, int32_t index, int32_t *skeletonId, float *heading, float *attitude, float *bank)
-{
-	const uint8_t *p = payload(md, index, MD_HEAD);
-	if (p == NULL)
-		return DALTETOR_ERROR_GENERIC;
-	*skeletonId = rd32(p);
-	memcpy(heading, p + 4, 4);
-	memcpy(attitude, p + 8, 4);
-	memcpy(bank, p + 12, 4);
-	return DALTETOR_ERROR_OK;
-}
-
 int DALTETOR_SDK_METADATA_GetState(const uint8_t *md, int32_t index, int32_t *state)
 {
 	const uint8_t *p = payload(md, index, MD_STATE);

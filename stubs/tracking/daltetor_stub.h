@@ -8,7 +8,6 @@
  *   element: id, size, payload[size], one after the other
  *     MD_PREVIEW_IMAGE  payload: frameId (uint32)
  *     MD_SKELETON       payload: skeletonId, proximity, numJoints, DALTETOR_Joint_s[numJoints]
- *     MD_HEAD           payload: skeletonId, float heading, attitude, bank
  *     MD_STATE          payload: process state (0..3)
  * A record never exceeds MD_MAX_SIZE bytes.
  */
@@ -29,7 +28,6 @@ enum {
 enum {
 	MD_PREVIEW_IMAGE = 0x1,
 	MD_SKELETON = 0x1F4,
-	MD_HEAD = 0x1F6,
 	MD_STATE = 0x1F7
 };
 
