@@ -32,7 +32,7 @@ public class TrackingTests
 		SynchronizationContext.SetSynchronizationContext(null);
 		Environment.SetEnvironmentVariable("DALTETOR_POSE_FILE", poseFile == null ? null : PoseFile(poseFile));
 		Environment.SetEnvironmentVariable("DALTETOR_CAMERA", camera);
-		var generator = Generator.Instance;
+		var generator = GeneratorSingleton.Instance;
 		generator.Initialize(PlatformType.Windows);
 		return generator;
 	}

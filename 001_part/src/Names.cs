@@ -2,22 +2,7 @@
 global using ManagerGestureEvent = ManagerGesture.GestureActions;
 
 // Namespaces the scripts import and use nothing from.
-namespace X3DEditor
-{
-	class Placeholder {}
-}
-
-namespace WeWantToKnow
-{
-	class Placeholder {}
-}
-
-namespace DalteTor.Net.GestureEngine
-{
-	class Placeholder {}
-}
-
-namespace DalteTor.Net.GestureUtils
-{
-	class Placeholder {}
-}
+namespace X3DEditor {}
+namespace WeWantToKnow {}
+namespace DalteTor.Net.GestureEngine {}
+namespace DalteTor.Net.GestureUtils {}

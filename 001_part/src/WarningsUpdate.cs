@@ -147,8 +147,8 @@ public class WarningsUpdate : MonoBehaviour
 
     void OnGUI()
     {     
-        // The table value is only displayed. A clipped top edge shows as "Too Far" and a clipped
-        // bottom edge as "Too Near", while left and right show under their own names.
+        // The table value is only displayed. A clipped far edge shows as "Too Far" and a clipped
+        // near edge as "Too Near", while left and right show under their own names.
         GUI.Toggle(locations[FrameEdges.Far], frameEdgesWarnings[FrameEdges.Far], "Too Far");
         GUI.Toggle(locations[FrameEdges.Near], frameEdgesWarnings[FrameEdges.Near], "Too Near");
         GUI.Toggle(locations[FrameEdges.Left], frameEdgesWarnings[FrameEdges.Left], "Too Left");

@@ -24,14 +24,6 @@ namespace DalteTor.Net.ExtremeMotion
 			get { return _dataStreamer.Stream as DataStream; }
 		}
 
-		/// <summary>
-		/// The one generator of the process, the instance GeneratorSingleton holds.
-		/// </summary>
-		public static Generator Instance
-		{
-			get { return SingletonBase<Generator>.Instance; }
-		}
-
 		#endregion
 
 		#region Constructor

@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace DalteTor.Net.Patterns
 {
-    public class ContextEventHandler<T> : IDisposable where T : EventArgs
+    public class ContextEventHandler<T> where T : EventArgs
     {
         public enum ContextSynchronizationMethod
         {

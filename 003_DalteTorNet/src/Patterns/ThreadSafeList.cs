@@ -2,12 +2,11 @@
  * A list that one thread may add to while another enumerates it: enumeration walks a copy taken
  * under the lock.
  */
-using System.Collections;
 using System.Collections.Generic;
 
 namespace DalteTor.Net.Patterns
 {
-    public class ThreadSafeList<T> : IEnumerable<T>
+    public class ThreadSafeList<T>
     {
         private readonly List<T> _items = new List<T>();
 
@@ -30,11 +29,6 @@ namespace DalteTor.Net.Patterns
             {
                 return ((IEnumerable<T>)_items.ToArray()).GetEnumerator();
             }
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 }
