@@ -13,7 +13,6 @@ namespace UnityEngine
 	{
 		// Settable in the stand-in: the host gives each placeholder clip its length.
 		public float length { get; set; }
-		public WrapMode wrapMode { get; }
 	}
 
 	[Serializable]
@@ -23,7 +22,6 @@ namespace UnityEngine
 		internal float weight;
 		internal float targetWeight;
 		internal float fadeSpeed;
-		WrapMode m_wrapMode;
 
 		public AnimationClip clip { get; internal set; }
 		public string name { get; internal set; }
@@ -31,11 +29,7 @@ namespace UnityEngine
 		public float time { get; set; }
 		public int layer { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public WrapMode wrapMode
-		{
-			get { return m_wrapMode != WrapMode.Default ? m_wrapMode : clip != null ? clip.wrapMode : WrapMode.Default; }
-			set { m_wrapMode = value; }
-		}
+		public WrapMode wrapMode { get; set; }
 
 		internal void Stop()
 		{
@@ -52,7 +46,6 @@ namespace UnityEngine
 		AnimationClip m_clip;
 		[NonSerialized] HashSet<string> warned;
 
-		public WrapMode wrapMode { get; }
 
 		// The default clip; setting it also adds its state.
 		public AnimationClip clip
@@ -191,7 +184,7 @@ namespace UnityEngine
 					}
 				}
 				s.time += dt * s.speed;
-				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+				WrapMode mode = s.wrapMode;
 				if ((mode == WrapMode.Default || mode == WrapMode.Once) && s.time >= s.length)
 					s.Stop();
 				else if (mode == WrapMode.ClampForever && s.time > s.length)

@@ -1,21 +1,16 @@
 // Stand-in of the engine API (UnityEngine), headless: colliders and contacts. After each fixed step every sphere
 // collider is tested against every box collider (the sphere's path since the last step is swept, so a fast ball does
-// not pass through a thin net); touching pairs get OnCollisionEnter, then OnCollisionStay, then OnCollisionExit
-// (OnTriggerEnter/Stay/Exit when either collider is a trigger), sent to both objects. Nothing else is simulated.
+// not pass through a thin net); touching pairs get OnCollisionEnter, then OnCollisionStay, then OnCollisionExit, sent
+// to both objects. Colliders sit at their object's origin. Nothing else is simulated.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Collider : Component
-	{
-		public bool enabled { get; } = true;
-		public bool isTrigger { get; }
-	}
+	public class Collider : Component { }
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; }
 		public float radius { get; set; } = 0.5f;
 
 		[NonSerialized] internal Vector3? lastCenter;
@@ -23,7 +18,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 
@@ -58,7 +52,7 @@ namespace UnityEngine
 
 		internal static void Reset() { touching.Clear(); }
 
-		static bool Live(Collider c) { return !c.destroyed && c.enabled && Engine.InScene(c.gameObject) && c.gameObject.activeInHierarchy; }
+		static bool Live(Collider c) { return !c.destroyed && Engine.InScene(c.gameObject) && c.gameObject.activeInHierarchy; }
 
 		internal static void Step()
 		{
@@ -82,7 +76,7 @@ namespace UnityEngine
 			touching.RemoveWhere(p => !Live(p.Key) || !Live(p.Value));
 			foreach (SphereCollider s in spheres)
 			{
-				Vector3 cur = s.transform.TransformPoint(s.center);
+				Vector3 cur = s.transform.position;
 				Vector3 prev = s.lastCenter ?? cur;
 				if ((cur - prev).magnitude > MaxSweep)
 					prev = cur;
@@ -100,39 +94,22 @@ namespace UnityEngine
 					// a new contact is searched along the path; one that exists is kept only while the sphere still touches
 					Vector3 point, normal;
 					bool hit = was ? Touch(cur, r, b, out point, out normal) : Sweep(prev, cur, r, b, out point, out normal);
-					bool trigger = s.isTrigger || b.isTrigger;
 					if (hit)
 					{
 						if (!was)
 							touching.Add(pair);
 						string phase = was ? "Stay" : "Enter";
-						if (trigger)
-						{
-							Deliver(s.gameObject, "OnTrigger" + phase, b);
-							Deliver(b.gameObject, "OnTrigger" + phase, s);
-						}
-						else
-						{
-							Deliver(s.gameObject, "OnCollision" + phase, MakeCollision(b, point, normal));
-							Deliver(b.gameObject, "OnCollision" + phase, MakeCollision(s, point, -normal));
-						}
+						Deliver(s.gameObject, "OnCollision" + phase, MakeCollision(b, point, normal));
+						Deliver(b.gameObject, "OnCollision" + phase, MakeCollision(s, point, -normal));
 					}
 					else if (was)
 					{
 						touching.Remove(pair);
-						if (trigger)
-						{
-							Deliver(s.gameObject, "OnTriggerExit", b);
-							Deliver(b.gameObject, "OnTriggerExit", s);
-						}
-						else
-						{
-							Deliver(s.gameObject, "OnCollisionExit", MakeCollision(b, point, normal));
-							Deliver(b.gameObject, "OnCollisionExit", MakeCollision(s, point, -normal));
-						}
+						Deliver(s.gameObject, "OnCollisionExit", MakeCollision(b, point, normal));
+						Deliver(b.gameObject, "OnCollisionExit", MakeCollision(s, point, -normal));
 					}
 				}
-				s.lastCenter = Live(s) ? s.transform.TransformPoint(s.center) : (Vector3?)null;
+				s.lastCenter = Live(s) ? s.transform.position : (Vector3?)null;
 			}
 		}
 
@@ -170,9 +147,9 @@ namespace UnityEngine
 		{
 			Transform t = b.transform;
 			Vector3 half = Vector3.Scale(b.size, new Vector3(0.5f, 0.5f, 0.5f));
-			Vector3 local = t.InverseTransformPoint(p) - b.center;
+			Vector3 local = t.InverseTransformPoint(p);
 			Vector3 closest = new Vector3(Clamp(local.x, half.x), Clamp(local.y, half.y), Clamp(local.z, half.z));
-			point = t.TransformPoint(closest + b.center);
+			point = t.TransformPoint(closest);
 			Vector3 d = p - point;
 			float len = d.magnitude;
 			if (len > 1e-6f)
@@ -193,7 +170,7 @@ namespace UnityEngine
 			if (axis.x != 0f) face.x = axis.x * half.x;
 			if (axis.y != 0f) face.y = axis.y * half.y;
 			if (axis.z != 0f) face.z = axis.z * half.z;
-			point = t.TransformPoint(face + b.center);
+			point = t.TransformPoint(face);
 			normal = (t.rotation * axis).normalized;
 			return true;
 		}

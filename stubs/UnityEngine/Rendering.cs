@@ -158,7 +158,6 @@ namespace UnityEngine
 		float playTime = -1f;
 
 		public AudioClip clip { get; set; }
-		public bool loop { get; }
 
 		public bool isPlaying { get { return playTime >= 0f; } }
 
@@ -181,7 +180,7 @@ namespace UnityEngine
 				return;
 			playTime += dt;
 			if (clip == null || playTime > clip.length)
-				playTime = loop && clip != null && clip.length > 0f ? playTime % clip.length : -1f;
+				playTime = -1f;
 		}
 	}
 }
