@@ -46,7 +46,6 @@ namespace UnityEngine
 		AnimationClip m_clip;
 		[NonSerialized] HashSet<string> warned;
 
-
 		// The default clip; setting it also adds its state.
 		public AnimationClip clip
 		{

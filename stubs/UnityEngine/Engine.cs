@@ -300,7 +300,7 @@ namespace UnityEngine
 				RunStarts();
 
 				Time.s_fixedAccumulator += Time.s_deltaTime;
-				while (Time.fixedDeltaTime > 0f && Time.s_fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
+				while (Time.s_fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
 				{
 					Time.s_fixedAccumulator -= Time.fixedDeltaTime;
 					Time.inFixedStep = true;
@@ -646,11 +646,11 @@ namespace UnityEngine
 		internal static float s_realtime;
 		internal static float s_fixedAccumulator;
 		internal static bool inFixedStep;
-		static float s_fixedDeltaTime = 0.02f;
+		const float fixedStep = 0.02f;
 		static float s_timeScale = 1f;
 
-		public static float deltaTime { get { return inFixedStep ? s_fixedDeltaTime : s_deltaTime; } }
-		public static float fixedDeltaTime { get { return s_fixedDeltaTime; } }
+		public static float deltaTime { get { return inFixedStep ? fixedStep : s_deltaTime; } }
+		public static float fixedDeltaTime { get { return fixedStep; } }
 		public static float timeScale { get { return s_timeScale; } set { s_timeScale = Math.Max(0f, value); } }
 		public static float time { get { return s_time; } }
 		public static float realtimeSinceStartup { get { return s_realtime; } }
