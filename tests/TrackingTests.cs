@@ -126,7 +126,7 @@ public class TrackingTests
 	[Fact]
 	public void ColorFramesCarryThePictureAndAllFramesReadyFires()
 	{
-		var images = new List<Tuple<long, int, int, int, byte[], ImageWarnings>>();
+		var images = new List<Tuple<long, int, int, int, byte[], ImageWarnings, int>>();
 		int allFrames = 0;
 		EventHandler<ColorImageFrameReadyEventArgs> onColor = (sender, e) =>
 		{
@@ -134,7 +134,7 @@ public class TrackingTests
 			{
 				lock (images)
 				{
-					images.Add(Tuple.Create(frame.FrameKey.FrameNumberKey, frame.Width, frame.Height, frame.BitsPerPixel, (byte[])frame.ColorImage.Image.Clone(), frame.Warnings));
+					images.Add(Tuple.Create(frame.FrameKey.FrameNumberKey, frame.Width, frame.Height, frame.BitsPerPixel, (byte[])frame.ColorImage.Image.Clone(), frame.Warnings, frame.PixelDataLength));
 				}
 			}
 		};
@@ -155,6 +155,7 @@ public class TrackingTests
 				Assert.Equal(480, first.Item3);
 				Assert.Equal(24, first.Item4);
 				Assert.Equal(640 * 480 * 3, first.Item5.Length);
+				Assert.Equal(first.Item5.Length, first.Item7);
 				// The head joint (0.5, 0.22) is drawn white on the shaded background.
 				byte[] pixels = images.Last().Item5;
 				int head = ((int)(0.22 * 480) * 640 + 320) * 3;
@@ -164,6 +165,11 @@ public class TrackingTests
 				// The stream reads the engine's last picture, which may already be the one a later signal announces.
 				Assert.True(images.Zip(images.Skip(1), (a, b) => a.Item1 <= b.Item1).All(x => x));
 			}
+			// The colour stream still has its own handler, so it goes on after the all-frames one leaves.
+			generator.AllFramesReady -= onAll;
+			int count;
+			lock (images) { count = images.Count; }
+			Wait(() => { lock (images) { return images.Count > count; } });
 		}
 		finally
 		{

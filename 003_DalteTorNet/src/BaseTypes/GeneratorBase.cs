@@ -221,8 +221,12 @@ namespace DalteTor.Net.BaseTypes
                             catch (GenericEngineErrorException)
                             {
                                 // Tears down whatever Init left open, then rethrows so the caller
-                                // still sees the original engine error.
-                                InternalShutdown();
+                                // still sees the original engine error, even when closing fails too.
+                                try
+                                {
+                                    InternalShutdown();
+                                }
+                                catch {}
                                 throw;
                             }
 
@@ -241,9 +245,23 @@ namespace DalteTor.Net.BaseTypes
                             {
                                 _thread = new Thread(MainPollingBackgroundThreadProc);
                             }
-                            // If this throws, _state is left at Idle, because the state is set
-                            // only after the thread starts.
-                            EngineErrorHandler.Handle(Client.RegisterManaged(_cacheCallback, out _clientID), "Attempt to register caching callback failed");
+                            // If this throws, what Init opened is torn down and _state is left at
+                            // Idle, because the state is set only after the thread starts.
+                            try
+                            {
+                                EngineErrorHandler.Handle(Client.RegisterManaged(_cacheCallback, out _clientID), "Attempt to register caching callback failed");
+                            }
+                            catch (GenericEngineErrorException)
+                            {
+                                // The thread never started: the teardown must not wait for it, and
+                                // its kill event is disposed here.
+                                _thread = null;
+                                using (_hKillThread)
+                                {
+                                    InternalShutdown();
+                                }
+                                throw;
+                            }
                             _thread.Name         = string.Format("Background {0} Thread", GetType().ToString());
                             // A background thread does not keep the process alive if Shutdown is
                             // never called.
@@ -412,14 +430,14 @@ namespace DalteTor.Net.BaseTypes
             remove
             {
                 // Clears the internal flag on every streamer and disables each one for which
-                // HasInvocations still reports true.
+                // HasInvocations then reports false, that is, one with no subscribers of its own.
                 _allFramesStreamer.Handler.RemoveHandler(value);
                 using (EnterWriteLock())
                 {
                     foreach (var streamer in Streamers)
                     {
                         streamer.HasInternalInvocations = false;
-                        if (streamer.HasInvocations)
+                        if (!streamer.HasInvocations)
                         {
                             streamer.Stream.Disable();
                         }

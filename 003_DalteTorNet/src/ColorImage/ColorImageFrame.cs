@@ -45,7 +45,7 @@ namespace DalteTor.Net.ColorImage
         {
             get
             {
-                return Height * Width * BitsPerPixel;
+                return Height * Width * BitsPerPixel / 8;
             }
         }
 
