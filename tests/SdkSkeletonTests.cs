@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using DalteTor.Net;
 using DalteTor.Net.ExtremeMotion;
 using DalteTor.Net.ExtremeMotion.Data;
 using DalteTor.Net.ExtremeMotion.Interop.Types;
@@ -80,5 +82,22 @@ public class SdkSkeletonTests
 		Assert.Equal(JointTrackingState.Tracked, copy.Joints.Head.jointTrackingState);
 		Assert.Equal(TrackingState.Tracked, copy.TrackingState);
 		Assert.Equal(JointTrackingState.NotTracked, source.Joints.Head.jointTrackingState);
+	}
+
+	// The pool holds two entries, so frame 3 reuses frame 1's; with nobody in view (an empty batch)
+	// it must not report frame 1's skeleton.
+	[Fact]
+	public void AnEmptyBatchLeavesNoEarlierSkeleton()
+	{
+		var stream = new Generator().DataStream;
+		var one = new[] { new KeyValuePair<int, Tuple<int, DALTETOR_Joint_s[], FrameEdges, DALTETOR_ProcessStatus_e>>(1, Tuple.Create(0, NativeJoints(JointTrackingState.Tracked), FrameEdges.None, DALTETOR_ProcessStatus_e.SS_STEADY)) };
+		stream.StoreSkeletonData(new FrameKey { FrameNumberKey = 1 }, 1, one);
+		stream.StoreSkeletonData(new FrameKey { FrameNumberKey = 2 }, 2, one);
+		stream.StoreSkeletonData(new FrameKey { FrameNumberKey = 3 }, 3, one.Take(0).ToArray());
+
+		using (var frame = DataFrame.Create(stream, new FrameKey { FrameNumberKey = 3 }, 3))
+		{
+			Assert.Null(frame.Skeletons[0]);
+		}
 	}
 }

@@ -150,9 +150,10 @@ namespace DalteTor.Net.ExtremeMotion.Data
             entry.Key = frameKey;
 
             // Reallocates only when the array is missing or is not of length one, which equals
-            // MAX_SKELETON_ARRAY_SIZE. Otherwise the existing Skeleton objects are reused, so no
-            // allocation happens per frame.
-            if (entry.Value == null || entry.Value.Length != 1)
+            // MAX_SKELETON_ARRAY_SIZE, or when the batch is empty, so that no skeleton of an
+            // earlier frame stays in the entry. Otherwise the existing Skeleton objects are reused,
+            // so no allocation happens per frame.
+            if (entry.Value == null || entry.Value.Length != 1 || skeletonData.Length == 0)
             {
                 entry.Value = new Skeleton[Interop.Types.Constants.MAX_SKELETON_ARRAY_SIZE];
             }

@@ -68,7 +68,10 @@ namespace DalteTor.Net.ExtremeMotion.Data
 			key = _generator.Cache.Latest.Key;
 			_trackingId = -1;
 			_skeletonProximity = -1;
-			_joints.Initialize();
+			for (int i = 0; i < _joints.Length; i++)
+			{
+				_joints[i] = new DALTETOR_Joint_s { jointType = (JointType)i };
+			}
 			_edges = FrameEdges.None;
 			bool anyAvailable = false;
 

@@ -114,14 +114,15 @@ namespace DalteTor.Net.ExtremeMotion.Data
         public bool SmoothAndRemoveOutliers(Point[] input, out Point[] output, long frameNum)
         {
             // The first frame after construction or LostTracking is returned unchanged and becomes
-            // the previous value with a zero trend; the output and the stored state are the same
-            // array.
+            // the previous value with a zero trend, under its frame number; the output and the
+            // stored state are the same array.
             if (this._firstFrame)
             {
                 this._previousFilteredValue = input;
                 this._previousTrend = new Point[this._numOfSmoothedJoints];
                 output = input;
                 this._firstFrame = false;
+                this._currentFrameNum = frameNum;
                 return true;
             }
             // An older frame is passed through raw and leaves the state untouched; the false
