@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Remoting.Messaging;
 
 namespace ixreLia {
     public static class Native {
@@ -104,20 +105,20 @@ namespace ixreLia {
 
         public static IAsyncResult BeginShowKeyboardInput(string title, string description, string defaultText, AsyncCallback callback, object state) {
             Func<string> func = new Func<string>(KeyboardInputFunction);
-            var result = func.BeginInvoke(callback, func);
+            var result = func.BeginInvoke(callback, state);
 
             return result;
         }
 
         public static IAsyncResult BeginShowKeyboardInput(string title, string description, string defaultText, AsyncCallback callback, object state, bool usePasswordMode) {
             Func<string> func = new Func<string>(KeyboardInputFunction);
-            var result = func.BeginInvoke(callback, func);
+            var result = func.BeginInvoke(callback, state);
 
             return result;
         }
 
         public static string EndShowKeyboardInput(IAsyncResult result) {
-            var func = result.AsyncState as Func<string>;
+            var func = ((AsyncResult)result).AsyncDelegate as Func<string>;
             string boxResult = func.EndInvoke(result);
             return boxResult;
         }
@@ -144,13 +145,13 @@ namespace ixreLia {
         public static IAsyncResult BeginShowMessageBox(string title, string text, IEnumerable<string> buttons, int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state) {
             msgBoxResult = 0;
             Func<int?> func = new Func<int?>(MsgBoxInputFunction);
-            var result = func.BeginInvoke(callback, func);
+            var result = func.BeginInvoke(callback, state);
 
             return result;
         }
 
         public static int? EndShowMessageBox(IAsyncResult result) {
-            var func = result.AsyncState as Func<int?>;
+            var func = ((AsyncResult)result).AsyncDelegate as Func<int?>;
             var boxResult = func.EndInvoke(result);
             return boxResult;
         }
