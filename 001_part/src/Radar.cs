@@ -84,6 +84,13 @@ public class Radar : MonoBehaviour
             radarText.enabled = false;
         }
 	}
+
+    void OnDestroy() {
+        if (showImage) {
+            ((GeneratorBase)GeneratorSingleton.Instance).ColorImageFrameReady -= MyColorImageFrameReadyEventHandler;
+        }
+        GeneratorSingleton.Instance.DataFrameReady -= MyDataFrameReady;
+    }
 	
 	public void SetRefreshRate(float rate) {
 		imagesPerSecond = rate;
@@ -208,7 +215,8 @@ public class Radar : MonoBehaviour
 
         if (showImage) {
             lock(imageLock) {
-                imageDelay += Time.deltaTime;
+                if (Event.current.type == EventType.Repaint)
+                    imageDelay += Time.deltaTime;
 				if (lastDrawnFrameId != imageFrameNum && null != newRgbImage) {
                     imageText = String.Format("{0:F2} RGB FPS", imageFrameRate);
                     text = imageText;

@@ -12,6 +12,10 @@ public class TrackingStateUpdate : MonoBehaviour {
     void Start () {
         GeneratorSingleton.Instance.DataFrameReady += MyDataFrameReady;
     }
+
+    void OnDestroy () {
+        GeneratorSingleton.Instance.DataFrameReady -= MyDataFrameReady;
+    }
     
 	private void MyDataFrameReady(object sender, DataFrameReadyEventArgs e) {
 		using (DataFrame frame = e.OpenFrame() as DataFrame) {

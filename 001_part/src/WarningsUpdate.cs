@@ -83,6 +83,12 @@ public class WarningsUpdate : MonoBehaviour
         SingletonBase<Generator>.Instance.ColorImageFrameReady += MyColorImageFrameReadyEventHandler;        
     }
 
+    private void OnDestroy()
+    {
+        SingletonBase<Generator>.Instance.DataFrameReady -= MyDataFrameReady;
+        SingletonBase<Generator>.Instance.ColorImageFrameReady -= MyColorImageFrameReadyEventHandler;
+    }
+
     /// <summary>
     /// An event handler for the for the "data frame ready" event. Extracts the clipped edges warnings for each new frame.
     /// </summary>

@@ -54,7 +54,10 @@ namespace DalteTor.Net.ExtremeMotion
 				_dataStreamer.Handler.RemoveHandler(value);
 				using (EnterWriteLock())
 				{
-					_dataStreamer.Stream.Disable();
+					if (!_dataStreamer.HasInvocations)
+					{
+						_dataStreamer.Stream.Disable();
+					}
 				}
 			}
 		}

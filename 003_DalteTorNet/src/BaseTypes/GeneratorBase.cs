@@ -362,7 +362,7 @@ namespace DalteTor.Net.BaseTypes
 
         /// <summary>
         /// Adding a handler enables the stream, which subscribes its gesture for the client.
-        /// Removing any handler disables the stream under the write lock.
+        /// Removing the last handler disables the stream under the write lock.
         /// </summary>
         public event EventHandler<ColorImageFrameReadyEventArgs> ColorImageFrameReady
         {
@@ -376,7 +376,10 @@ namespace DalteTor.Net.BaseTypes
                 ColorImageStreamer.Handler.RemoveHandler(value);
                 using (EnterWriteLock())
                 {
-                    ColorImageStreamer.Stream.Disable();
+                    if (!ColorImageStreamer.HasInvocations)
+                    {
+                        ColorImageStreamer.Stream.Disable();
+                    }
                 }
             }
         }
