@@ -70,7 +70,7 @@ public class ExampleMatchTests
 	[Fact]
 	public void TimedKeysAndGestureIconsMakeTheTouchesSucceedFillThePowerBarAndAFullBarGivesTheSuperAttack()
 	{
-		// each key pressed early as its icon comes up (D serve, A bump, S set, D spike): team A's touches
+		// each key pressed early as its icon comes up (D serve, A bump, S set): team A's touches
 		// succeed and each early one adds to power bar A
 		string log = Run("match_keys.txt");
 		MatchCollection keys = Points(log);

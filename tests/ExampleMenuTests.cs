@@ -80,7 +80,7 @@ public class ExampleMenuTests
 	[Fact]
 	public void CreditsRollBackToMainThenExitEndsTheProgram()
 	{
-		string log = Run("wait 10\nclick 512 307\nwait 2s\nclick 512 499\nwait 5s\nscreen\nwait 60s\nclick 512 614\nwait 2s\n");
+		string log = Run("wait 10\nclick 512 307\nwait 2s\nclick 512 499\nwait 5s\nscreen\nwait 80s\nclick 512 614\nwait 2s\n");
 
 		int at = After(log, "page CREDITS", 0);
 		at = After(log, "\"Programmers:\"", After(log, "screen", at));

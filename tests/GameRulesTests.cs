@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -100,6 +101,106 @@ public class GameRulesTests
 		Assert.Equal(ManagerScore.ScoredResult.CONTINUE, Points(score, PlayerTeam.TEAM_B, 14));
 		Assert.Equal(ManagerScore.ScoredResult.END_MATCH, Points(score, PlayerTeam.TEAM_B, 1));
 		Assert.Equal(PlayerTeam.TEAM_B, score.GetWinner());
+	}
+
+	[Fact]
+	public void AnInvalidBallIsOutOfTheGame()
+	{
+		Ball ball = new GameObject("Ball").AddComponent<Ball>();
+		ball.SetServePosition(Vector3.zero, false);
+		Assert.True(ball.IsInGame());
+		ball.SetInvalidBall();
+		Assert.False(ball.IsInGame());
+	}
+
+	[Fact]
+	public void PauseCountdownDigitsFadeWithoutVanishing()
+	{
+		GameObject go = new GameObject("Pause");
+		foreach (string name in new[] { "ExitOff", "ExitOn", "ResumeOff", "ResumeOn" })
+		{
+			GameObject child = new GameObject(name);
+			child.AddComponent<GUITexture>();
+			child.transform.parent = go.transform;
+		}
+		GUI_Pause pause = go.AddComponent<GUI_Pause>();
+		pause.useImmediateClick = true;
+		EngineHost.Step();
+		pause.updateStatus(true, false);
+		for (int i = 0; i < 30; i++)
+		{
+			EngineHost.Step();
+		}
+		// resume: the buttons fade out, then 3, 2, 1
+		pause.updateStatus(false, true);
+		FieldInfo status = typeof(GUI_Pause).GetField("status", BindingFlags.NonPublic | BindingFlags.Instance);
+		FieldInfo style = typeof(GUI_Pause).GetField("style", BindingFlags.NonPublic | BindingFlags.Instance);
+		int countdown = 0;
+		for (int i = 0; i < 250; i++)
+		{
+			EngineHost.Step();
+			if (status.GetValue(pause).ToString() == "COUNTDOWN")
+			{
+				countdown++;
+				Assert.InRange(((GUIStyle)style.GetValue(pause)).normal.textColor.a, 0.2f, 1f);
+			}
+		}
+		Assert.InRange(countdown, 145, 155);
+		Assert.True(pause.restarted);
+	}
+
+	[Fact]
+	public void EachSpectatorShowsOneOfItsGlassesWhateverItsHairCount()
+	{
+		List<Pubblico> crowd = new List<Pubblico>();
+		for (int i = 0; i < 10; i++)
+		{
+			GameObject go = new GameObject("Pubblico" + i);
+			go.AddComponent<Animation>();
+			Pubblico p = go.AddComponent<Pubblico>();
+			foreach (FieldInfo f in typeof(Pubblico).GetFields())
+			{
+				if (f.FieldType == typeof(GameObject))
+				{
+					f.SetValue(p, Renderable());
+				}
+			}
+			p.hair = new List<GameObject> { Renderable(), Renderable(), Renderable() };
+			p.glasses = new List<GameObject> { Renderable() };
+			p.skin = new List<Texture> { new Texture2D(1, 1) };
+			typeof(Pubblico).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p, null);
+			Assert.True(p.glasses[0].renderer.enabled);
+		}
+	}
+
+	static GameObject Renderable()
+	{
+		GameObject go = new GameObject("Part");
+		go.AddComponent<Renderer>();
+		return go;
+	}
+
+	[Fact]
+	public void TheSensorObjectTurnsItsChildrenOffAndOnWithTheInputType()
+	{
+		typeof(AutoKill).GetField("exist", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		GameObject go = new GameObject("Sensor");
+		GameObject child = new GameObject("Context");
+		child.transform.parent = go.transform;
+		go.AddComponent<AutoKill>();
+		// no input manager: mouse and keyboard
+		EngineHost.Step();
+		Assert.False(child.activeInHierarchy);
+
+		GameObject inputObject = new GameObject("InputManager");
+		inputObject.SetActive(false);
+		InputManager input = inputObject.AddComponent<InputManager>();
+		typeof(InputManager).GetField("CurrentInput", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(input, InputManager.InputType.Primesense);
+		FieldInfo instance = typeof(InputManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+		instance.SetValue(null, input);
+		EngineHost.Step();
+		instance.SetValue(null, null);
+		Assert.True(child.activeInHierarchy);
 	}
 
 	[Fact]
@@ -267,5 +368,49 @@ public class GameRulesTests
 		Assert.Equal(events.m_Events[5].m_iRecorderPosition, position);
 		Assert.True(position > events.m_Events[4].m_iRecorderPosition);
 		EZReplayManager.stop();
+	}
+
+	// The quick match of tests/data/match.txt stopped in its intro: the arena stays loaded.
+	static void Arena([CallerFilePath] string source = "")
+	{
+		string path = Path.Combine(Path.GetDirectoryName(source), "data", "match.txt");
+		string dir = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
+		Assert.Equal(0, Example.Program.Run(new[] { path, "--frames", "900", "--data", dir }, new StringWriter()));
+	}
+
+	[Fact]
+	public void APointThatEndsASetGivesTheTeamsTheirWinAndLose()
+	{
+		Arena();
+		ManagerGame game = ManagerGame.instance;
+		typeof(ManagerGame).GetField("lastPointTeam", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, PlayerTeam.TEAM_B);
+		game.stateNext = ManagerGame.GameState.STATE_POINT_SET;
+		EngineHost.Step();
+		Assert.Equal(TeamAI.TeamState.POINT_LOSE, game.managerAI.teams[0].stateNext);
+		Assert.Equal(TeamAI.TeamState.POINT_WIN, game.managerAI.teams[1].stateNext);
+	}
+
+	[Fact]
+	public void AnIdleBreakEndsWithItsClip()
+	{
+		Arena();
+		// the match stands still; one idle player starts a break (its clip lasts 3 s)
+		ManagerGame.instance.enabled = false;
+		PlayerAI player = ManagerGame.instance.managerAI.teams[1].players[0];
+		player.SetState(PlayerAI.PlayerState.IDLE);
+		EngineHost.Step();
+		FieldInfo waitForLongIdle = typeof(PlayerAI).GetField("waitForLongIdle", BindingFlags.NonPublic | BindingFlags.Instance);
+		waitForLongIdle.SetValue(player, true);
+		player.SetMovementState(PlayerAI.MovementState.IDLE_LONG_1);
+		for (int i = 0; i < 140; i++)
+		{
+			EngineHost.Step();
+		}
+		Assert.True((bool)waitForLongIdle.GetValue(player));
+		for (int i = 0; i < 30; i++)
+		{
+			EngineHost.Step();
+		}
+		Assert.False((bool)waitForLongIdle.GetValue(player));
 	}
 }

@@ -37,7 +37,8 @@ public class AutoKill : MonoBehaviour
 			Debug.Log("change to " + newWork);
 		
 			working = newWork;
-			gameObject.SetActive(working);
+			foreach (Transform child in transform)
+				child.gameObject.SetActive(working);
 		}
 	}	
 	

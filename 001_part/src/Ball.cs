@@ -182,7 +182,7 @@ public class Ball : MonoBehaviour {
 	public void SetInvalidBall()
 	{
 		stopPhysics = true;
-		validBall = true;
+		validBall = false;
 	}
 
 	public bool IsInGame()

@@ -101,7 +101,7 @@ public class Credits : MonoBehaviour
 	            y += stepY * fy;
 	        }
 			
-	        if (!InputManager.IsPaused()) {
+	        if (!InputManager.IsPaused() && Event.current.type == EventType.Repaint) {
 	            curY -= Time.deltaTime * scrollSpeed * fy;
 	            if (curY < -( text.Length * h )) {
 					

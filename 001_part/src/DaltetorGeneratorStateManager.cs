@@ -190,7 +190,7 @@ public class DaltetorGeneratorStateManager : MonoBehaviour {
     {
         // On iOS, it is not possible to use the camera if the application is not in the focus,
         // so stop and start xtr
-        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.IPhonePlayer && initOk)
         {
             // On other platforms the Generator keeps running while the application is paused.
             if (paused)

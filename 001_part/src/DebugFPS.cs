@@ -73,8 +73,11 @@ public bool colorize = false;
 			timeleft -= Time.deltaTime;
 			// Adds this frame's rate, e.g. 1/0.02 = 50 at timeScale 1; dividing by frames later
 			// gives the average.
-			accum += Time.timeScale/Time.deltaTime;
-			++frames;
+			if( Time.deltaTime > 0f )
+			{
+				accum += Time.timeScale/Time.deltaTime;
+				++frames;
+			}
 			
 			if( timeleft <= 0.0 )
 			{

@@ -100,7 +100,8 @@ public class DebugMovement : MonoBehaviour
 		if (minAngleIndex == 6)  runToAnim = animationLeft.name;
 		if (minAngleIndex == 7)  runToAnim = animationForwardLeft.name;
 		
-        animatedObject.animation.CrossFade(runToAnim);
+        if (animatedObject!=null)
+            animatedObject.animation.CrossFade(runToAnim);
         
         if (moveMe)
 		    transform.position  =  Vector3.MoveTowards(this.transform.position, ball.transform.position, 1 * Time.deltaTime);

@@ -150,7 +150,7 @@ public class GUI_Pause : MonoBehaviour {
 			}
 			else
 			{
-				alpha = Mathf.Sin((FADE_DELAY - diff) * Mathf.PI);
+				alpha = Mathf.Sin((1f - diff) * Mathf.PI);
 			}
 			
 			style.fontSize = Mathf.CeilToInt(80f + 160f * Mathf.Cos(diff * Mathf.PI * 0.5f));

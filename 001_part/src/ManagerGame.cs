@@ -1029,7 +1029,7 @@ public class ManagerGame : MonoBehaviour {
 				gameSpeedString = GUI.TextField(new Rect(0,posY,200,32),gameSpeedString);
 				if(GUI.Button(new Rect(0 + 210,posY,200,32), "set game speed")) {
 					float fGameSpeed = 1.0f;
-					float.TryParse(gameSpeedString,out fGameSpeed);
+					if(!float.TryParse(gameSpeedString,out fGameSpeed)) fGameSpeed = 1.0f;
 					Time.timeScale = fGameSpeed;
 				}
 				posY += 40.0f;

@@ -285,7 +285,7 @@ public class ManagerGesture : MonoBehaviour
 		
 				if(!valid)
 				{
-					if(_gesture.manager.m_IconShowGap) fY = fY - (_gesture.manager.m_IconDX * fScale); 
+					if(_gesture.manager.m_IconShowGap) fY = fY + (_gesture.manager.m_IconDX * fScale); 
 					return;
 				}
 				
@@ -565,6 +565,7 @@ public class ManagerGesture : MonoBehaviour
 		if(m_Mode != GestureMode.MODE_SINGLE)
 		{
 			fX 		= Screen.width * m_BarTeamBX;
+			fY 		= Screen.height * m_BarY;
 			
 			m_Underarm.actionState2.OnDrawGui(m_Underarm, m_TextStyle, ref fX, ref fY);
 			m_Overhand.actionState2.OnDrawGui(m_Overhand, m_TextStyle, ref fX, ref fY);

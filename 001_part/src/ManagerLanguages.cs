@@ -262,7 +262,7 @@ public class ManagerLanguages : MonoBehaviour
 	{
 		eLocalizedStrings tmp = eLocalizedStrings.L_NONE;
 		tmp = (eLocalizedStrings)((int)tmp + 8);
-		return strings[(eLocalizedStrings)((int)tmp + _squadId)].m_strings[(int)currentLanguage];		
+		return L((eLocalizedStrings)((int)tmp + _squadId));
 	}
 	
 	public string L(eLocalizedStrings _id, eLocalizedLanguages _lang)

@@ -1697,7 +1697,7 @@ public class ManagerMenu : MonoBehaviour
             string tipToDisplay = ManagerLanguages.instance.L(ManagerLanguages.eLocalizedStrings.L_LOADING);
             string loadingMsg = tipToDisplay + " 100%";
             Vector2 size = menuItem.CalcSize(new GUIContent(loadingMsg));
-			loadingMsg = tipToDisplay + (int)(changeLevelProgress * 100.0f) + "%";
+			loadingMsg = tipToDisplay + " " + (int)(changeLevelProgress * 100.0f) + "%";
 
             Rect r;
             r = new Rect((Screen.width - size.x) / 2.0f, Screen.height - 40, size.x, size.y);

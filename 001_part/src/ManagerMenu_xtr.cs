@@ -1964,7 +1964,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 			// percentage changes. Example: a progress of 0.456 shows 45%.
 			string message = status+" 100%";
 			Vector2 len = menuItem.CalcSize(new GUIContent(message));
-			message = status+((int)(changeLevelProgress*100))+"%";
+			message = status+" "+((int)(changeLevelProgress*100))+"%";
 			Rect r = new Rect((Screen.width-len.x)/2, Screen.height-40, len.x, len.y);
 			GUI.Label(r, message, menuItemShadow);
 			// offset in pixel...

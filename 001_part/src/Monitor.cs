@@ -23,7 +23,7 @@ public class Monitor : MonoBehaviour
 
 			if(loop)
 			{
-				if(animationIdx > end) //end of animation
+				if(animationIdx >= end) //end of animation
 					animationIdx = start;
 			}
 			else

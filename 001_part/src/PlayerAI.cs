@@ -526,9 +526,9 @@ public class PlayerAI : MonoBehaviour
 			animatedObject.animation.Play(animationIdle.name);
 		}
 		
-		animatedObject.animation[animationIdleLong1.name].wrapMode = WrapMode.Loop;
-		animatedObject.animation[animationIdleLong2.name].wrapMode = WrapMode.Loop;
-		animatedObject.animation[animationIdleLong3.name].wrapMode = WrapMode.Loop;
+		animatedObject.animation[animationIdleLong1.name].wrapMode = WrapMode.Once;
+		animatedObject.animation[animationIdleLong2.name].wrapMode = WrapMode.Once;
+		animatedObject.animation[animationIdleLong3.name].wrapMode = WrapMode.Once;
 		
 		neck = FindChildRecursive(_root , "Volley_Neck");
 		
@@ -1821,7 +1821,7 @@ public class PlayerAI : MonoBehaviour
 				case MovementState.BAGHER_TAKE:
 					{
 						animatedObject.CrossFade(animationBagherTake.name, CROSSFADE_TIME);
-						changeAnimTime = animationBagher.length;
+						changeAnimTime = animationBagherTake.length;
 					}
 					break;
 				case MovementState.BAGHER_PASS:
@@ -1892,7 +1892,7 @@ public class PlayerAI : MonoBehaviour
 						else if (digDirection == 1)
 						{
 							animatedObject.CrossFade(animationTuffoDx.name, CROSSFADE_TIME);
-							changeAnimTime = animationTuffoSx.length;
+							changeAnimTime = animationTuffoDx.length;
 						}
 					}
 					break;
@@ -2441,12 +2441,15 @@ public class PlayerAI : MonoBehaviour
 		else
 		{
 			if (UnityEngine.Random.Range(0, 100) < 80)
+			{
 				pos.x = Mathf.Sign(pos.x) * UnityEngine.Random.Range(8.5f,10f);
+				ManagerGame.instance.BallToTarget(_hitter, pos, Ball.BallHitMode.ATTACK, true);
+			}
 			else
 			{
 				pos.y = 0;
+				ManagerGame.instance.BallToNet(_hitter, pos, Ball.BallHitMode.ATTACK, true);
 			}
-			ManagerGame.instance.BallToNet(_hitter, pos, Ball.BallHitMode.ATTACK, true);
 		}
 		PlayAudio(Ball.BallHitMode.ATTACK);
 		Debug.DrawLine(transform.position, pos, Color.red, 1f);
@@ -2469,13 +2472,15 @@ public class PlayerAI : MonoBehaviour
 		else
 		{
 			if (UnityEngine.Random.Range(0, 100) < 80)
+			{
 				pos.x = Mathf.Sign(pos.x) * UnityEngine.Random.Range(8.5f,10f);
+				ManagerGame.instance.BallToTarget(_hitter, pos, Ball.BallHitMode.UNDERARM, true);
+			}
 			else
 			{
 				pos.y = 0;
+				ManagerGame.instance.BallToNet(_hitter, pos, Ball.BallHitMode.UNDERARM, true);
 			}
-			
-			ManagerGame.instance.BallToNet(_hitter, pos, Ball.BallHitMode.UNDERARM, true);
 		}
 		PlayAudio(Ball.BallHitMode.UNDERARM);
 		Debug.DrawLine(transform.position, pos, Color.red, 1f);

@@ -135,7 +135,7 @@ public class Pubblico : MonoBehaviour {
 		}
 		
 		i = 0;
-		element = Random.Range(0, hair.Count);
+		element = Random.Range(0, glasses.Count);
 		foreach (GameObject item in glasses) 
 		{
 			item.renderer.enabled = (i == element);

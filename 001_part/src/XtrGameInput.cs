@@ -363,6 +363,7 @@ public class XtrGameInputManager : GameInput {
                 {	
 		    numTracked = 0;
 		    paused = true;
+		    curPose = InputManager.GestureAction.NO_POSE;
 		    return;
         }
         paused = false;
