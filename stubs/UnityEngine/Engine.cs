@@ -52,7 +52,7 @@ namespace UnityEngine
 			{
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string p = Path.Combine(Path.Combine(d.FullName, "001_part"), "Resources");
+					string p = Path.Combine(d.FullName, "Resources");
 					if (Directory.Exists(p))
 						return p;
 				}
