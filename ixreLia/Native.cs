@@ -98,29 +98,22 @@ namespace ixreLia {
         #region Keyboard Input
 
         private static string KeyboardInputFunction() {
-            string result = "24";    // for editor testing
-
-            return result;
+            return "24";    // for editor testing
         }
 
         public static IAsyncResult BeginShowKeyboardInput(string title, string description, string defaultText, AsyncCallback callback, object state) {
             Func<string> func = new Func<string>(KeyboardInputFunction);
-            var result = func.BeginInvoke(callback, state);
-
-            return result;
+            return func.BeginInvoke(callback, state);
         }
 
         public static IAsyncResult BeginShowKeyboardInput(string title, string description, string defaultText, AsyncCallback callback, object state, bool usePasswordMode) {
             Func<string> func = new Func<string>(KeyboardInputFunction);
-            var result = func.BeginInvoke(callback, state);
-
-            return result;
+            return func.BeginInvoke(callback, state);
         }
 
         public static string EndShowKeyboardInput(IAsyncResult result) {
             var func = ((AsyncResult)result).AsyncDelegate as Func<string>;
-            string boxResult = func.EndInvoke(result);
-            return boxResult;
+            return func.EndInvoke(result);
         }
 
         #endregion
@@ -138,22 +131,18 @@ namespace ixreLia {
         }
 
         private static int? MsgBoxInputFunction() {
-            int res = msgBoxResult;
-            return res;
+            return msgBoxResult;
         }
 
         public static IAsyncResult BeginShowMessageBox(string title, string text, IEnumerable<string> buttons, int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state) {
             msgBoxResult = 0;
             Func<int?> func = new Func<int?>(MsgBoxInputFunction);
-            var result = func.BeginInvoke(callback, state);
-
-            return result;
+            return func.BeginInvoke(callback, state);
         }
 
         public static int? EndShowMessageBox(IAsyncResult result) {
             var func = ((AsyncResult)result).AsyncDelegate as Func<int?>;
-            var boxResult = func.EndInvoke(result);
-            return boxResult;
+            return func.EndInvoke(result);
         }
 
         public static void TryStopBackgroundMusic(string messageBoxText, string messageBoxCaption, TTryStopBackgroundMusicAction finishCallback) {
