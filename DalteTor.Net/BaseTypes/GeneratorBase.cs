@@ -189,7 +189,7 @@ namespace DalteTor.Net.BaseTypes
         /// Adapts the registered callback signature: the int argument is ignored and the bool
         /// result is discarded.
         /// </summary>
-        private void OnCallBack(int num)
+        private void OnCallBack(int metadataSize)
         {
             OnCallBackBase();
         }
@@ -465,7 +465,7 @@ namespace DalteTor.Net.BaseTypes
                 var hasWorkingStreamer = new Dictionary<IStream, bool>();
                 // On iOS streams are flagged only through IsSignaled, because
                 // SignalAllHandleableStreams never sets their events there.
-                bool disableStopwatch = SingletonBase<Properties>.Instance.Platform.Equals(PlatformType.IOS);
+                bool isIOS = SingletonBase<Properties>.Instance.Platform.Equals(PlatformType.IOS);
                 while (true)
                 {
                     if (killEvent.WaitOne(0, false))
@@ -507,12 +507,12 @@ namespace DalteTor.Net.BaseTypes
                                 {
                                     // && binds tighter than ||, so this reads as (iOS and
                                     // IsSignaled) or (not iOS and event set).
-                                    if (disableStopwatch && streamer.Stream.IsSignaled
-                                        || !disableStopwatch && streamer.Stream.NextFrameEvent.WaitOne(0))
+                                    if (isIOS && streamer.Stream.IsSignaled
+                                        || !isIOS && streamer.Stream.NextFrameEvent.WaitOne(0))
                                     {
                                         streamer.FetchFrame();
                                         streamer.Stream.IsSignaled = false;
-                                        if (!disableStopwatch)
+                                        if (!isIOS)
                                         {
                                             // A manual-reset event stays set until it is reset, so
                                             // without this the same stream would be fetched again
@@ -540,7 +540,7 @@ namespace DalteTor.Net.BaseTypes
                                     nextInvokeStreamer = helper;
                                 }
                             }
-                            if (nextInvokeStreamer != null && (!disableStopwatch || lastWorkingStreamsCount <= Streamers.Count))
+                            if (nextInvokeStreamer != null && (!isIOS || lastWorkingStreamsCount <= Streamers.Count))
                             {
                                 nextInvokeStreamer.Invoke(this);
                                 workingStreamsCount++;

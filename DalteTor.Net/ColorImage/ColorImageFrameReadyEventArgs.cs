@@ -33,13 +33,13 @@ namespace DalteTor.Net.ColorImage
                 return null;
             }
 
-            ColorImageFrame cif = ColorImageFrame.Create(Stream, this.FrameKey, Timestamp);
-            if (cif == null)
+            ColorImageFrame frame = ColorImageFrame.Create(Stream, this.FrameKey, Timestamp);
+            if (frame == null)
             {
                 IsValid = false;
             }
 
-            return cif;
+            return frame;
         }
     }
 }

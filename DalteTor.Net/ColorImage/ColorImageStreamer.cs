@@ -62,10 +62,10 @@ namespace DalteTor.Net.ColorImage
             try
             {
                 uint frameID;
-                uint TimeStamp;
-                FetchFrameInternal(out frameID, out TimeStamp, ref _image, ref _warnings, ref _stream._warnings);
+                uint imageTimestamp;
+                FetchFrameInternal(out frameID, out imageTimestamp, ref _image, ref _warnings, ref _stream._warnings);
 
-                timestamp = TimeStamp;
+                timestamp = imageTimestamp;
                 key.FrameNumberKey = frameID;
                 key.EventKey = tagDALTETOR_MD_GESTURE_e.DALTETOR_MD_GESTURE_PREVIEW_IMAGE;
             }
