@@ -41,7 +41,7 @@ namespace DalteTor.Net.ColorImage
             // create the image buffer using the stream image info
             if (_image == null)
             {
-                _image = new byte[(Stream as IImageStream).StreamImageInfo.ImageSize];
+                _image = new byte[Stream.StreamImageInfo.ImageSize];
             }
 
             FrameKey frameKey;
