@@ -67,7 +67,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
             _jointCollection = new JointCollection();
             _skeleton = new Skeleton();
             _isSmoothingEnabled = false;
-            _listOfJointsToSmooth = new JointType[2] {JointType.HandLeft, JointType.HandRight };
+            _listOfJointsToSmooth = new JointType[NUM_OF_JOINTS_TO_SMOOTH] {JointType.HandLeft, JointType.HandRight };
         }
 
         #region Smoothing related
@@ -153,7 +153,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
             // MAX_SKELETON_ARRAY_SIZE, or when the batch is empty, so that no skeleton of an
             // earlier frame stays in the entry. Otherwise the existing Skeleton objects are reused,
             // so no allocation happens per frame.
-            if (entry.Value == null || entry.Value.Length != 1 || skeletonData.Length == 0)
+            if (entry.Value == null || entry.Value.Length != Interop.Types.Constants.MAX_SKELETON_ARRAY_SIZE || skeletonData.Length == 0)
             {
                 entry.Value = new Skeleton[Interop.Types.Constants.MAX_SKELETON_ARRAY_SIZE];
             }

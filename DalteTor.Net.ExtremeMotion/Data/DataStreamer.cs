@@ -34,7 +34,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
 		#region Constructor
 
 		public DataStreamer(GeneratorBase generator)
-			: base(new DataStream(generator), new ContextEventHandler<DataFrameReadyEventArgs>(1))
+			: base(new DataStream(generator), new ContextEventHandler<DataFrameReadyEventArgs>(ContextEventHandler<DataFrameReadyEventArgs>.ContextSynchronizationMethod.Post))
 		{
 			_generator = generator;
 			_helper = (FrameHelper as StreamerBase<DataStream, Skeleton[], DataFrameReadyEventArgs>.FrameStateHelper<DataStream, Skeleton[], DataFrameReadyEventArgs>);
