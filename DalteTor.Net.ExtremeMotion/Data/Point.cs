@@ -48,7 +48,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
         {
             // The int cast truncates toward zero, so small values are lost: X 0.5 gives 1920, but
             // X -0.0001 gives -0.384, which is stored as 0.
-            var native = new DALTETOR_SkeletonPoint_s
+            return new DALTETOR_SkeletonPoint_s
             {
                 x = (int)(X * 3840f),
                 y = (int)(Y * 3840f),
@@ -56,8 +56,6 @@ namespace DalteTor.Net.ExtremeMotion.Data
                 w = (int)(ImgCoordNormHorizontal * 3840f),
                 h = (int)(ImgCoordNormVertical * 3840f)
             };
-
-            return native;
         }
 
         /// <summary>
