@@ -35,7 +35,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
          /// <summary>
          /// For each slot, how many frames in a row have been replaced by the prediction.
          /// </summary>
-         private short[] _lastWasOutlier;
+         private short[] _consecutiveOutliers;
          private int _maxNumberOfConsecutiveRemovals;
 
         /// <summary>
@@ -53,10 +53,10 @@ namespace DalteTor.Net.ExtremeMotion.Data
             this._previousTrend = new Point[this._numOfSmoothedJoints];
             this._outlierRemovalSensitivity = outlierRemovalSensitivity;
             this._maxNumberOfConsecutiveRemovals = maxNumberOfConsecutiveRemovals;
-            this._lastWasOutlier = new short[this._numOfSmoothedJoints];
+            this._consecutiveOutliers = new short[this._numOfSmoothedJoints];
             for (int i =0; i < this._numOfSmoothedJoints; i++)
             {
-                this._lastWasOutlier[i] = 0;
+                this._consecutiveOutliers[i] = 0;
             }
         }
 
@@ -148,9 +148,9 @@ namespace DalteTor.Net.ExtremeMotion.Data
                 // Once a slot has been replaced the maximum number of times in a row, the
                 // short-circuit skips the test, so the next input is accepted and the counter
                 // resets.
-                if (_lastWasOutlier[i] < this._maxNumberOfConsecutiveRemovals && isOutlier(input[i], i))
+                if (_consecutiveOutliers[i] < this._maxNumberOfConsecutiveRemovals && isOutlier(input[i], i))
                 {
-                    this._lastWasOutlier[i]++;
+                    this._consecutiveOutliers[i]++;
                     // An outlier is replaced by the prediction, previous value plus trend, in all
                     // five coordinates.
                     resultFilter[i] = new Point()
@@ -164,7 +164,7 @@ namespace DalteTor.Net.ExtremeMotion.Data
                 }
                 else 
                 {
-                    this._lastWasOutlier[i] = 0;
+                    this._consecutiveOutliers[i] = 0;
                     // Filtered equals A times input plus (1 - A) times (previous + trend). For
                     // example, A 0.5, previous X 0.2, trend 0.1 and input 0.4 give 0.35.
                     resultFilter[i].X = this._smoothingCoeffA * input[i].X + (1 - this._smoothingCoeffA) * (this._previousFilteredValue[i].X + this._previousTrend[i].X); // Filter smoothing
