@@ -118,7 +118,7 @@ public class DummyMenuCursor : MonoBehaviour {
 		if (DaltetorGeneratorStateManager.CheckIfMouseNeeded) {
 			DaltetorGeneratorStateManager.CheckIfMouseNeeded = false;
 
-			ActiveInScene = null == null;
+			ActiveInScene = true;
 			ResetPos();
 		}
 		
