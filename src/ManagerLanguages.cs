@@ -260,9 +260,7 @@ public class ManagerLanguages : MonoBehaviour
 	
 	public string L_Squad(int _squadId)
 	{
-		eLocalizedStrings tmp = eLocalizedStrings.L_NONE;
-		tmp = (eLocalizedStrings)((int)tmp + 8);
-		return L((eLocalizedStrings)((int)tmp + _squadId));
+		return L(eLocalizedStrings.L_TEAM_UNITED_STATES + _squadId);
 	}
 	
 	public string L(eLocalizedStrings _id, eLocalizedLanguages _lang)

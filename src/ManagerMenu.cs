@@ -11,7 +11,7 @@ public class ManagerMenu : MonoBehaviour
     private const float RefDimY = 768.0f;
 
     //localized name of the first squad, the others follow in order
-    private const int SquadNameStringFirst = 8;
+    private const int SquadNameStringFirst = (int)ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES;
 
     #region Public Variables
     public Menu.MenuPageId menuPageCurr;
