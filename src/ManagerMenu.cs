@@ -239,7 +239,7 @@ public class ManagerMenu : MonoBehaviour
 
         }
         //aggiungo un squadra non cliccabile al centro
-        float _x = (float)(0.30f + 0.40f * pos);
+        float _x = 0.30f + 0.40f * pos;
         float _y = 0.50f;
         MenuManagerItem i = new MenuManagerItem();
         i.buttonId = (Menu.ItemId)((int)Menu.ItemId.SQUAD_1 + pos);
@@ -759,7 +759,7 @@ public class ManagerMenu : MonoBehaviour
                 if (i != null)
                 {
                     i.virtualPosition.x = Input.mousePosition.x / Screen.width;
-                    i.virtualPosition.y = (float)(Screen.height - Input.mousePosition.y) / Screen.height;
+                    i.virtualPosition.y = (Screen.height - Input.mousePosition.y) / Screen.height;
                 }
             }
 
@@ -780,7 +780,7 @@ public class ManagerMenu : MonoBehaviour
         }
 
         //update size fonts
-        float ratio = (float)Screen.width / (float)RefDimX;
+        float ratio = Screen.width / RefDimX;
 
         menuItem.fontSize = (int)(menuItemFontSize * ratio);
         menuItemSelected.fontSize = (int)(menuItemSelectedFontSize * ratio);

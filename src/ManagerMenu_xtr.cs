@@ -1147,7 +1147,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 		{
 			menuPageNext = Menu.MenuPageId.MAIN;
 		}
-		else if(i.buttonId >= Menu.ItemId.BUTTON_BG_MAIN  && (int)i.buttonId <= (int)Menu.ItemId.BUTTON_BG_MAIN+15)
+		else if(i.buttonId >= Menu.ItemId.BUTTON_BG_MAIN  && i.buttonId <= Menu.ItemId.BUTTON_BG_MAIN+15)
 		{
 			if(curSelectPhase == 0)
 			{

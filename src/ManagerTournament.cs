@@ -102,7 +102,7 @@ public class ManagerTournament : MonoBehaviour
 		m_Squads.Clear();
 		for(int i = 0; i < 16; ++i )
 		{	
-			ManagerLanguages.eLocalizedStrings id = (ManagerLanguages.eLocalizedStrings)
+			ManagerLanguages.eLocalizedStrings id =
 				(ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + i);
 			
 			l[i] = l[i].Trim();
@@ -148,7 +148,7 @@ public class ManagerTournament : MonoBehaviour
 	{
 		for(int i = 0; i < 16; ++i )
 		{	
-			ManagerLanguages.eLocalizedStrings id = (ManagerLanguages.eLocalizedStrings)
+			ManagerLanguages.eLocalizedStrings id =
 				(ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + i);
 			
 			string text = ManagerLanguages.instance.L(id);
