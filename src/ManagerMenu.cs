@@ -395,7 +395,7 @@ public class ManagerMenu : MonoBehaviour
             SaveStatus();
         }
 
-        if (menuPageCurr == default(Menu.MenuPageId) || menuPageCurr == Menu.MenuPageId.ENDING_MOVIE)
+        if (menuPageCurr == Menu.MenuPageId.NONE || menuPageCurr == Menu.MenuPageId.ENDING_MOVIE)
         {
         }
         else if (audio != null)

@@ -430,7 +430,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 		
 		// The default page id and the ending movie start no menu music; every other page plays the
 		// standard track or its win, lose or credits clip.
-		if(menuPageCurr == default(Menu.MenuPageId) || menuPageCurr == Menu.MenuPageId.ENDING_MOVIE)
+		if(menuPageCurr == Menu.MenuPageId.NONE || menuPageCurr == Menu.MenuPageId.ENDING_MOVIE)
 		{
 		}
 		else
