@@ -11,11 +11,11 @@ public class FrameRateCalc {
 
 	public double CalculateFPS () {
 		DateTime curTime = DateTime.Now;
-		double g = (curTime - startTime).TotalMilliseconds;
+		double elapsed = (curTime - startTime).TotalMilliseconds;
 		frames++;
 		
-		if(g > updateInterval) {
-			frameRate = frames / g * 1000;
+		if(elapsed > updateInterval) {
+			frameRate = frames / elapsed * 1000;
 			frames = 0;
 			startTime = curTime;
 			isChanged = true;

@@ -188,11 +188,11 @@ public class ManagerMenu : MonoBehaviour
 
     private MenuManagerPage GetPage(Menu.MenuPageId _id)
     {
-        foreach (MenuManagerPage id in pages)
+        foreach (MenuManagerPage page in pages)
         {
-            if (id.menuPage == _id)
+            if (page.menuPage == _id)
             {
-                return id;
+                return page;
             }
         }
         return null;
@@ -1551,8 +1551,8 @@ public class ManagerMenu : MonoBehaviour
                     }
 
 
-                    float offsetA = 1.0f + Mathf.Abs(Mathf.Sin(ii.onHoverTime)) * 0.2f;
-                    GUI.matrix = Matrix4x4.TRS(new Vector3(pos.x, pos.y, 0), Quaternion.Euler(new Vector3(0, 0, 0)), new Vector3(offsetA, offsetA, 1.0f));
+                    float hoverScale = 1.0f + Mathf.Abs(Mathf.Sin(ii.onHoverTime)) * 0.2f;
+                    GUI.matrix = Matrix4x4.TRS(new Vector3(pos.x, pos.y, 0), Quaternion.Euler(new Vector3(0, 0, 0)), new Vector3(hoverScale, hoverScale, 1.0f));
 
                     //prima di testa il tasto disabilitato
                     if (!ii.isButtonActive)
