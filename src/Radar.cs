@@ -176,9 +176,9 @@ public class Radar : MonoBehaviour
 		
 		for (int h = 0; h < height; ++h) {
 			for (int w = 0; w < width; ++w) {
-				int idx = (h * width + w) * 3;
-				int idy = ((height - 1 - h) * width + w);
-				clrs[idy] = new Color32(img[idx], img[idx+1], img[idx+2], 0xff);
+				int src = (h * width + w) * 3;
+				int dst = ((height - 1 - h) * width + w);
+				clrs[dst] = new Color32(img[src], img[src+1], img[src+2], 0xff);
 			}
 		}
 		

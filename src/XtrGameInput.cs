@@ -185,8 +185,8 @@ public class XtrGameInput : MonoBehaviour
                 JointCollection Joints = skeleton.Joints;
                 FrameEdges Edges = skeleton.ClippedEdges;
                 float Prox = frame.Skeletons[0].Proximity.SkeletonProximity;
-                float xx = -1;
-                float yy = -1;
+                float pointerX = -1;
+                float pointerY = -1;
 
                 lock (skeletonLock)
                 {
@@ -215,9 +215,9 @@ public class XtrGameInput : MonoBehaviour
                         }
                         HeadFound = true;
 
-                        xx = Joints.HandRight.skeletonPoint.ImgCoordNormHorizontal;
-                        yy = Joints.HandRight.skeletonPoint.ImgCoordNormVertical;
-                        hovering.WHCoordsToScreenWH(ref xx, ref yy, Proximity, Joints);
+                        pointerX = Joints.HandRight.skeletonPoint.ImgCoordNormHorizontal;
+                        pointerY = Joints.HandRight.skeletonPoint.ImgCoordNormVertical;
+                        hovering.WHCoordsToScreenWH(ref pointerX, ref pointerY, Proximity, Joints);
                     }
                     else
                     {
@@ -230,7 +230,7 @@ public class XtrGameInput : MonoBehaviour
                         jointPos[JointType.Head] = Vector2.zero;
                     }
 
-                    lockedMousePos = new Vector2(xx, yy);
+                    lockedMousePos = new Vector2(pointerX, pointerY);
                 }
             }
         }
@@ -288,17 +288,17 @@ public class XtrGameInput : MonoBehaviour
     
     private void Update() 
     {
-        Vector2 v1, v2, vN;
-        Vector2 sH;
+        Vector2 leftHandPos, rightHandPos, headPos;
+        Vector2 startHeadPos;
         lock (skeletonLock)
         {
-            v1 = jointPos[JointType.HandLeft];
-            v2 = jointPos[JointType.HandRight];
-            vN = jointPos[JointType.Head];
+            leftHandPos = jointPos[JointType.HandLeft];
+            rightHandPos = jointPos[JointType.HandRight];
+            headPos = jointPos[JointType.Head];
             LeftShoulder = jointPos[JointType.ShoulderLeft];
             RightShoulder = jointPos[JointType.ShoulderRight];
             Hip = jointPos[JointType.HipCenter];
-            sH = StartingHead;
+            startHeadPos = StartingHead;
             Tracking = state == TrackingState.Tracked;
             trackingString = state.ToString();
             mousePos.x = lockedMousePos.x;
@@ -321,16 +321,16 @@ public class XtrGameInput : MonoBehaviour
             }
         }
 
-        Head = (vN - sH) * HandsSensibility;
-        SpineVect.x = (vN.x - Hip.x)*TurnSensibility;
-        SpineVect.y = (vN.y - Hip.y) * HandsSensibility;
+        Head = (headPos - startHeadPos) * HandsSensibility;
+        SpineVect.x = (headPos.x - Hip.x)*TurnSensibility;
+        SpineVect.y = (headPos.y - Hip.y) * HandsSensibility;
         if (Mathf.Abs(SpineVect.x) < TurnDeadZone) SpineVect.x = 0;
 
 
-        LeftHand = (v1 - LeftShoulder) * HandsSensibility;
-        RightHand = (v2 - RightShoulder) * HandsSensibility;
-        LeftAbsHand = v1;
-        RightAbsHand = v2;
+        LeftHand = (leftHandPos - LeftShoulder) * HandsSensibility;
+        RightHand = (rightHandPos - RightShoulder) * HandsSensibility;
+        LeftAbsHand = leftHandPos;
+        RightAbsHand = rightHandPos;
     }
 }
 
@@ -404,10 +404,10 @@ public class XtrGameInputManager : GameInput {
 		if (rhand < -2f)
 			bassa_dx = true;
 		
-        float hx = XtrGameInput.Head.y;
-        if(hx < -2f) //per non scambiare l'underarm con il serve_prepare
+        float headY = XtrGameInput.Head.y;
+        if(headY < -2f) //per non scambiare l'underarm con il serve_prepare
             crouch = true;
-        else if(hx > -0.5)
+        else if(headY > -0.5)
             crouch = false;
         
 		//Ok fin qui abbiamo trovato tutte le possibili zone delle mani, se sono in quella giusta passiamo alle pose
