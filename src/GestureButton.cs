@@ -60,7 +60,7 @@ public class GestureButton : MonoBehaviour
         position.height = virtualPosition.height * RefScreenScale;
 
         // CONVERSION FROM LIB
-        Vector2 pp = new Vector2(position.x, position.y);
+        Vector2 centre = new Vector2(position.x, position.y);
 
         position.width = backgroundImage.width * RefScreenScale;
         position.height = backgroundImage.height * RefScreenScale;
@@ -73,10 +73,10 @@ public class GestureButton : MonoBehaviour
             case ManagerMenu.XAlignementType.CENTER:
                 break;
             case ManagerMenu.XAlignementType.LEFT_BORDER:
-                pp.x += ((backgroundImage.width * RefScreenScale) / 2);
+                centre.x += ((backgroundImage.width * RefScreenScale) / 2);
                 break;
             case ManagerMenu.XAlignementType.RIGHT_BORDER:
-                pp.x += Screen.width - ((backgroundImage.width * RefScreenScale) / 2);
+                centre.x += Screen.width - ((backgroundImage.width * RefScreenScale) / 2);
                 break;
         }
 
@@ -85,10 +85,10 @@ public class GestureButton : MonoBehaviour
             case ManagerMenu.YAlignementType.MIDDLE:
                 break;
             case ManagerMenu.YAlignementType.UPPER_BORDER:
-                pp.y += ((backgroundImage.height * RefScreenScale) / 2);
+                centre.y += ((backgroundImage.height * RefScreenScale) / 2);
                 break;
             case ManagerMenu.YAlignementType.LOWER_BORDER:
-                pp.y += Screen.height - ((backgroundImage.height * RefScreenScale) / 2);
+                centre.y += Screen.height - ((backgroundImage.height * RefScreenScale) / 2);
                 break;
         }
         // END CONVERSION
@@ -98,7 +98,7 @@ public class GestureButton : MonoBehaviour
         {
             GUI.depth = GuiLayerManager.MENU_BUTTONS;
 
-            GUI.matrix = Matrix4x4.TRS(new Vector3(pp.x, pp.y, 0), Quaternion.Euler(new Vector3(0, 0, 0)), Vector3.one);
+            GUI.matrix = Matrix4x4.TRS(new Vector3(centre.x, centre.y, 0), Quaternion.Euler(new Vector3(0, 0, 0)), Vector3.one);
 
             GUI.DrawTexture(position, backgroundImage, ScaleMode.ScaleToFit);
 
