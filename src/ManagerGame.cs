@@ -179,58 +179,58 @@ public class ManagerGame : MonoBehaviour {
 		}
 		if(managerGesture.m_Mode == ManagerGesture.GestureMode.MODE_VS) {
 			if(cameraOwnerTeamId == 0) {
-				Vector3 vOldPosition = new Vector3(0.0f, 5.78f, -10.0f);
-				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vOldPosition);
+				Vector3 vCameraPosition = new Vector3(0.0f, 5.78f, -10.0f);
+				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vCameraPosition);
 				Camera.main.GetComponent<CameraTracker>().servePositionLock = _serve;
 				Camera.main.GetComponent<CameraTracker>().tracking = !_serve;
 				Camera.main.transform.parent.rotation = Quaternion.identity;
 				if(_serve) {
-					vOldPosition = new Vector3(-12.0f, 2.0f, -3.0f);
+					vCameraPosition = new Vector3(-12.0f, 2.0f, -3.0f);
 					Camera.main.transform.rotation = Quaternion.Euler(new Vector3(12.0f, 90.0f, 0.0f));	
 				} else {
 					Camera.main.transform.rotation = Quaternion.Euler(new Vector3(12.0f, 0.0f, 0.0f));	
 				}
-				Camera.main.transform.position = vOldPosition;
+				Camera.main.transform.position = vCameraPosition;
 			}
 			if(cameraOwnerTeamId == 1) {
-				Vector3 vOldPosition = new Vector3(0.0f, 5.78f, 10.0f);
-				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vOldPosition);
+				Vector3 vCameraPosition = new Vector3(0.0f, 5.78f, 10.0f);
+				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vCameraPosition);
 				Camera.main.GetComponent<CameraTracker>().servePositionLock = _serve;
 				Camera.main.GetComponent<CameraTracker>().tracking = !_serve;
 				Camera.main.transform.parent.rotation = Quaternion.identity;
 				if(_serve) {
-					vOldPosition = new Vector3(12.0f, 2.0f, 3.0f);
+					vCameraPosition = new Vector3(12.0f, 2.0f, 3.0f);
 					Camera.main.transform.rotation = Quaternion.Euler(new Vector3(12.0f, 270.0f, 0.0f));	
 				} else {
 					Camera.main.transform.rotation = Quaternion.Euler(new Vector3(12.0f, 180.0f, 0.0f));	
 				}
-				Camera.main.transform.position = vOldPosition;
+				Camera.main.transform.position = vCameraPosition;
 			}
 		} else {
 			// IN 1 vs AI BACK DRAW (DONE)
 			if(court == 0) {
-				Vector3 vOldPosition = new Vector3(-15.0f, 5.78f, 0.0f);
-				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vOldPosition);
+				Vector3 vCameraPosition = new Vector3(-15.0f, 5.78f, 0.0f);
+				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vCameraPosition);
 				Camera.main.GetComponent<CameraTracker>().servePositionLock = _serve;
 				Camera.main.GetComponent<CameraTracker>().tracking = !_serve;
 				if(_serve) {
-					vOldPosition = new Vector3(-12.0f, 2.0f, -3.0f);
+					vCameraPosition = new Vector3(-12.0f, 2.0f, -3.0f);
 				}
 				Camera.main.transform.parent.rotation = Quaternion.identity;
 				Camera.main.transform.rotation = Quaternion.Euler(new Vector3(12.0f, 90.0f, 0.0f));	
-				Camera.main.transform.position = vOldPosition;
+				Camera.main.transform.position = vCameraPosition;
 			} 
 			if(court == 1) {
-				Vector3 vOldPosition = new Vector3(15.0f, 5.78f, 0.0f);
-				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vOldPosition);
+				Vector3 vCameraPosition = new Vector3(15.0f, 5.78f, 0.0f);
+				Camera.main.GetComponent<CameraTracker>().SetTargetPosition(vCameraPosition);
 				Camera.main.GetComponent<CameraTracker>().servePositionLock = _serve;
 				Camera.main.GetComponent<CameraTracker>().tracking = !_serve;
 				if(_serve) {
-					vOldPosition = new Vector3(12.0f, 2.0f, 3.0f);
+					vCameraPosition = new Vector3(12.0f, 2.0f, 3.0f);
 				}
 				Camera.main.transform.parent.rotation = Quaternion.identity;
 				Camera.main.transform.rotation = Quaternion.Euler(new Vector3(12.0f, 270.0f, 0.0f));	
-				Camera.main.transform.position = vOldPosition;
+				Camera.main.transform.position = vCameraPosition;
 			}
 		}
 	}
@@ -519,23 +519,23 @@ public class ManagerGame : MonoBehaviour {
 		}
 		GameObject cameraIntroGO = GameObject.FindGameObjectWithTag("IntroCamera");
 		if(cameraIntroGO != null) cameraIntro = cameraIntroGO.GetComponent<ManagerCameraIntro>(); 
-		int longestSignal = 1;
+		int requiredPlayersNum = 1;
 		// Set players
 		managerAI.teams[0].useGestures = true;
 		managerAI.teams[1].useGestures = false;
 		if(managerGesture.m_Mode == ManagerGesture.GestureMode.MODE_VS) {
 			managerAI.teams[1].useGestures = true;
-			longestSignal = 2;
+			requiredPlayersNum = 2;
 		}
 		if(managerGesture.m_Mode == ManagerGesture.GestureMode.MODE_COOP) {	
-			longestSignal = 2;
+			requiredPlayersNum = 2;
 		}			
 		if(managerGesture.m_Mode == ManagerGesture.GestureMode.MODE_AI) {	
 			managerAI.teams[0].useGestures = false;
-			longestSignal = 0;
+			requiredPlayersNum = 0;
 		}
 		// Set special orbital controller
-		InputManager.SetRequiredPlayersNum(longestSignal);
+		InputManager.SetRequiredPlayersNum(requiredPlayersNum);
 		
 		// Set court
 		court = 0;
@@ -949,12 +949,12 @@ public class ManagerGame : MonoBehaviour {
 						if(!managerGUI.IsFading() && execGui) {
 							GUI.depth = GuiLayerManager.MENU_IN_GAME;
 							float fScale = 0.5f;
-							float fEogW = ((Screen.width-(inMenuButtonMenu.width*fScale))*0.5f);
+							float fMenuButtonX = ((Screen.width-(inMenuButtonMenu.width*fScale))*0.5f);
 							if(!inGameMenu) {
-								GUI.DrawTexture(new Rect(fEogW,0.0f,inMenuButtonMenu.width*fScale,inMenuButtonMenu.height*fScale),inMenuButtonMenu);							
-								GUI.Label(new Rect(fEogW,0.0f,inMenuButtonMenu.width*fScale,inMenuButtonMenu.height*fScale),sMenuText,menuStyle);
+								GUI.DrawTexture(new Rect(fMenuButtonX,0.0f,inMenuButtonMenu.width*fScale,inMenuButtonMenu.height*fScale),inMenuButtonMenu);							
+								GUI.Label(new Rect(fMenuButtonX,0.0f,inMenuButtonMenu.width*fScale,inMenuButtonMenu.height*fScale),sMenuText,menuStyle);
 								if(Event.current.type == EventType.MouseDown) {
-									Rect rButton = new Rect(fEogW,0.0f,inMenuButtonMenu.width*fScale,inMenuButtonMenu.height*fScale);
+									Rect rButton = new Rect(fMenuButtonX,0.0f,inMenuButtonMenu.width*fScale,inMenuButtonMenu.height*fScale);
 									if(rButton.Contains(new Vector2(Event.current.mousePosition.x,Event.current.mousePosition.y))) {
 										inGameMenu = !inGameMenu;
 										gamePauseSet = inGameMenu;
@@ -963,21 +963,21 @@ public class ManagerGame : MonoBehaviour {
 							} else {
 								float fStringW = 420.0f;
 								float fStringH = 99.0f;
-								float fEogH = 100.0f;
-								GUI.DrawTexture(new Rect(((Screen.width-(inMenuBackground.width*fScale))*0.5f),fEogH,inMenuBackground.width*fScale,inMenuBackground.height*fScale),inMenuBackground);
-								fEogH += 30.0f;							
-								GUI.Label(new Rect(((Screen.width-(fStringW*fScale))*0.5f),fEogH,fStringW*fScale,fStringH*fScale),sResumeText,menuStyle);
+								float fMenuY = 100.0f;
+								GUI.DrawTexture(new Rect(((Screen.width-(inMenuBackground.width*fScale))*0.5f),fMenuY,inMenuBackground.width*fScale,inMenuBackground.height*fScale),inMenuBackground);
+								fMenuY += 30.0f;							
+								GUI.Label(new Rect(((Screen.width-(fStringW*fScale))*0.5f),fMenuY,fStringW*fScale,fStringH*fScale),sResumeText,menuStyle);
 								if(Event.current.type == EventType.MouseDown) {
-									Rect rBackResume = new Rect(((Screen.width-(fStringW*fScale))*0.5f),fEogH,fStringW*fScale,fStringH*fScale);
+									Rect rBackResume = new Rect(((Screen.width-(fStringW*fScale))*0.5f),fMenuY,fStringW*fScale,fStringH*fScale);
 									if(rBackResume.Contains(new Vector2(Event.current.mousePosition.x,Event.current.mousePosition.y))) {
 										inGameMenu = !inGameMenu;
 										gamePauseSet = inGameMenu;
 									}
 								}
-								fEogH += 100.0f;
-								GUI.Label(new Rect(((Screen.width-(fStringW*fScale))*0.5f),fEogH,fStringW*fScale,fStringH*fScale),sExitText,menuStyle);
+								fMenuY += 100.0f;
+								GUI.Label(new Rect(((Screen.width-(fStringW*fScale))*0.5f),fMenuY,fStringW*fScale,fStringH*fScale),sExitText,menuStyle);
 								if(Event.current.type == EventType.MouseDown) {
-									Rect rBackExit = new Rect(((Screen.width-(fStringW*fScale))*0.5f),fEogH,fStringW*fScale,fStringH*fScale);
+									Rect rBackExit = new Rect(((Screen.width-(fStringW*fScale))*0.5f),fMenuY,fStringW*fScale,fStringH*fScale);
 									if(rBackExit.Contains(new Vector2(Event.current.mousePosition.x,Event.current.mousePosition.y))) {
 										ManagerVolleyGame.instance().currentPage = Menu.MenuPageId.MAIN;
 										Application.LoadLevel("Menu");

@@ -41,7 +41,7 @@ public class ManagerGameEvents
 		}		
 	}
 	
-	public bool GetMostInterestingTime(ref int iValue, ref float setTime)
+	public bool GetMostInterestingTime(ref int iRecorderPosition, ref float setTime)
 	{
 		int frameSuccessives = -1;
 		setTime = 0;
@@ -61,7 +61,7 @@ public class ManagerGameEvents
 			frameSuccessives++;
 			if(frameSuccessives >= 3)
 			{
-				iValue = m_Events[i].m_iRecorderPosition;
+				iRecorderPosition = m_Events[i].m_iRecorderPosition;
 				setTime = m_Events[i].m_fEventTime;
 				return true;
 			}
