@@ -64,10 +64,10 @@ public class DebugPlayers : MonoBehaviour
         
         // i is squadMember % 2, so members 0 and 2 get the A model and members 1 and 3 the B
         // model.
-        int desktopPlayerModel = (i % 2);
+        int playerModel = (i % 2);
         
-        if (desktopPlayerModel == 0)   _type += "_Low_A";
-        if (desktopPlayerModel == 1)   _type += "_Low_B";
+        if (playerModel == 0)   _type += "_Low_A";
+        if (playerModel == 1)   _type += "_Low_B";
         
         // The suffixed name must match a child of the prefab, e.g. a name ending in _Low_B when i
         // is 1.
@@ -75,17 +75,17 @@ public class DebugPlayers : MonoBehaviour
         
         int iTeam = (squadIdTeam + 1);
         
-        string  lhDecal = GetSkinName(iTeam, desktopPlayerModel, _male);
+        string  skinName = GetSkinName(iTeam, playerModel, _male);
       
         // If the chosen skin does not load, the index-0 (A) skin is tried; if that is also
-        // missing, _mat stays null.
-        Texture	_mat = (Texture)Resources.Load(lhDecal);
-		if (_mat == null) {
-            lhDecal = GetSkinName(iTeam, 0, _male);
-			_mat = (Texture)Resources.Load(lhDecal);
+        // missing, skin stays null.
+        Texture	skin = (Texture)Resources.Load(skinName);
+		if (skin == null) {
+            skinName = GetSkinName(iTeam, 0, _male);
+			skin = (Texture)Resources.Load(skinName);
         }
         
-        Debug.Log(_type+"-"+_szParams+" "+lhDecal);
+        Debug.Log(_type+"-"+_szParams+" "+skinName);
         
         PlayerCustomize pc  =   meshes.GetComponentInChildren<PlayerCustomize>();
         
@@ -100,7 +100,7 @@ public class DebugPlayers : MonoBehaviour
 	            if (pc.m_BodyMaterial != null && 
 	                pc.m_Body.renderer.materials[mm].name.StartsWith(pc.m_BodyMaterial.name))
                 {
-                    pc.m_Body.renderer.materials[mm].SetTexture("_MainTex", _mat);
+                    pc.m_Body.renderer.materials[mm].SetTexture("_MainTex", skin);
                     pc.m_BodyMaterial = pc.m_Body.renderer.materials[mm];
                 }
 	        }    
@@ -108,7 +108,7 @@ public class DebugPlayers : MonoBehaviour
 	        // With no body material configured, the first material slot takes the skin.
 	        if (pc.m_BodyMaterial == null)
 	        {
-                pc.m_Body.renderer.materials[0].SetTexture("_MainTex", _mat);
+                pc.m_Body.renderer.materials[0].SetTexture("_MainTex", skin);
                 pc.m_BodyMaterial = pc.m_Body.renderer.materials[0];
 	        }
 
@@ -143,11 +143,11 @@ public class DebugPlayers : MonoBehaviour
         
         int iTeam = (squadIdTeam + 1);
         
-        string  lhDecal = ManagerGame.GetSkinName(iTeam, i % 2, _male);
+        string  skinName = ManagerGame.GetSkinName(iTeam, i % 2, _male);
         
-        Texture	_mat = (Texture)Resources.Load(lhDecal);
+        Texture	skin = (Texture)Resources.Load(skinName);
         
-        Debug.Log(_type+"-"+_szParams+" "+lhDecal);
+        Debug.Log(_type+"-"+_szParams+" "+skinName);
         
         PlayerCustomize pc  =   meshes.GetComponentInChildren<PlayerCustomize>();
         
@@ -160,7 +160,7 @@ public class DebugPlayers : MonoBehaviour
 	            if (pc.m_Body.renderer.materials[mm].name.StartsWith(
 	                pc.m_BodyMaterial.name))
                 {
-                    pc.m_Body.renderer.materials[mm].SetTexture("_MainTex", _mat);
+                    pc.m_Body.renderer.materials[mm].SetTexture("_MainTex", skin);
                     pc.m_BodyMaterial = pc.m_Body.renderer.materials[mm];
                 }
 	        }    
@@ -253,12 +253,12 @@ public class DebugPlayers : MonoBehaviour
         int ii = 0;
         
 		float yy = 0.0f;
-		float yyy = 140.0f;
+		float columnWidth = 140.0f;
         // Draws one 40-pixel row per squad in the left column, labelled with its code; the
         // selected squad's button is 130 wide and the others 100.
         foreach(ManagerTournament.TournamentSquad  sq in ManagerTournament.singleton.m_Squads)
         {
-            if (GUI.Button(new Rect(0, yy, ii == squadIdTeam ? (yyy-10) : (yyy-40), 40), sq.m_Code))
+            if (GUI.Button(new Rect(0, yy, ii == squadIdTeam ? (columnWidth-10) : (columnWidth-40), 40), sq.m_Code))
             {
                 // redo
                 squadIdTeam = ii;
@@ -273,7 +273,7 @@ public class DebugPlayers : MonoBehaviour
 		// selected member.
 		yy = 0.0f;
 		
-            if (GUI.Button(new Rect(0+yyy, yy, squadMember==0 ? (yyy-10) : (yyy-40), 40), "Male 0"))
+            if (GUI.Button(new Rect(0+columnWidth, yy, squadMember==0 ? (columnWidth-10) : (columnWidth-40), 40), "Male 0"))
             {
                 // redo
                 squadMember = 0;
@@ -283,7 +283,7 @@ public class DebugPlayers : MonoBehaviour
 
         yy += 40;
         
-            if (GUI.Button(new Rect(0+yyy, yy, squadMember==1 ? (yyy-10) : (yyy-40), 40), "Male 1"))
+            if (GUI.Button(new Rect(0+columnWidth, yy, squadMember==1 ? (columnWidth-10) : (columnWidth-40), 40), "Male 1"))
             {
                 // redo
                 squadMember = 1;
@@ -293,7 +293,7 @@ public class DebugPlayers : MonoBehaviour
 
         yy += 40;
         
-            if (GUI.Button(new Rect(0+yyy, yy, squadMember==2 ? (yyy-10) : (yyy-40), 40), "Female 1"))
+            if (GUI.Button(new Rect(0+columnWidth, yy, squadMember==2 ? (columnWidth-10) : (columnWidth-40), 40), "Female 1"))
             {
                 // redo
                 squadMember = 2;
@@ -303,7 +303,7 @@ public class DebugPlayers : MonoBehaviour
 
         yy += 40;
         
-            if (GUI.Button(new Rect(0+yyy, yy, squadMember==3 ? (yyy-10) : (yyy-40), 40), "Female 2"))
+            if (GUI.Button(new Rect(0+columnWidth, yy, squadMember==3 ? (columnWidth-10) : (columnWidth-40), 40), "Female 2"))
             {
                 // redo
                 squadMember = 3;

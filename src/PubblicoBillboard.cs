@@ -72,8 +72,8 @@ public class PubblicoBillboard : MonoBehaviour {
                 {
                     if (needToEsult)
                     {
-                        int tmp = Random.Range(0, 100);
-                        if (tmp % 2 == 0)
+                        int chance = Random.Range(0, 100);
+                        if (chance % 2 == 0)
                         {
                             stateNext = State.STATE_APPLAUSO;
                         }
