@@ -95,8 +95,7 @@ public class Ball : MonoBehaviour {
 		Vector2 v = new Vector2(Mathf.Cos(_fAngle) * _fSpeed, Mathf.Sin(_fAngle) * _fSpeed);
 		float dY = Mathf.Sin(_fAngle) * _fSpeed;
 		
-		float range = (v.x/g) * (v.y + Mathf.Sqrt((dY*dY)+(2*g*_fY))) - _fRange;
-		return range;
+		return (v.x/g) * (v.y + Mathf.Sqrt((dY*dY)+(2*g*_fY))) - _fRange;
 	}
 
 	void Awake()
@@ -110,7 +109,7 @@ public class Ball : MonoBehaviour {
 			}
 
 			if(ballTrail != null) {
-				ballTrailIstance = (GameObject)(Instantiate(ballTrail, Vector3.zero, Quaternion.identity) as GameObject);
+				ballTrailIstance = Instantiate(ballTrail, Vector3.zero, Quaternion.identity) as GameObject;
 				ballTrailIstance.transform.parent = transform;
 				ballTrailIstance.transform.localPosition = Vector3.zero;
 			}			
@@ -124,7 +123,7 @@ public class Ball : MonoBehaviour {
 	public void TrailAdd()
 	{
 		if(ballTrail != null) {
-			ballTrailIstance = (GameObject)(Instantiate(ballTrail, Vector3.zero, Quaternion.identity) as GameObject);
+			ballTrailIstance = Instantiate(ballTrail, Vector3.zero, Quaternion.identity) as GameObject;
 			ballTrailIstance.transform.parent = transform;
 			ballTrailIstance.transform.localPosition = Vector3.zero;
 		}		

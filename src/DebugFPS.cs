@@ -63,7 +63,7 @@ public bool colorize = false;
 			if( curTime > rtTime + updateInterval )
 			{
 				// Example: 30 frames over 0.5 real seconds gives 60 FPS.
-				float fps = frames / ((float)curTime - rtTime);
+				float fps = frames / (curTime - rtTime);
 				UpdateText(fps);
 				rtTime = curTime;
 			}

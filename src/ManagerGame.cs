@@ -309,8 +309,7 @@ public class ManagerGame : MonoBehaviour {
 	}
     //---
 	private GameObject GetPlayerMesh() {		
-		GameObject gnew = UnityEngine.Object.Instantiate(playerMeshes) as GameObject;
-		return gnew;
+		return UnityEngine.Object.Instantiate(playerMeshes) as GameObject;
 	}
     //---
 	private void PlayerCustomize(int i,string _type,string _szParams,bool _male) {

@@ -4,7 +4,7 @@ public class ManagerVolleyGame : MonoBehaviour
 {
     public static float GetScreenScale()
     {
-        return (float)Screen.width / (float)(1920);
+        return (float)Screen.width / 1920f;
     }
 
     public static ManagerVolleyGame instance()
@@ -18,9 +18,7 @@ public class ManagerVolleyGame : MonoBehaviour
             go.AddComponent<ManagerVolleyGame>();
         }
 
-        ManagerVolleyGame instance = go.GetComponent<ManagerVolleyGame>();
-
-        return instance;
+        return go.GetComponent<ManagerVolleyGame>();
     }
 
     public void Dump()

@@ -184,8 +184,8 @@ public class PubblicoBillboard : MonoBehaviour {
             animationTimer -= 0.2f;
         }
 
-        float x = (float)((animationIdx % 8)) / 8.0f; 
-        float y = (float)((animationIdx / 8)) / 4.0f;
+        float x = (animationIdx % 8) / 8.0f; 
+        float y = (animationIdx / 8) / 4.0f;
         renderer.material.SetTextureOffset("_MainTex", new Vector2(x, 1.0f - y));
 
         UpdateNormal();
