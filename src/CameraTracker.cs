@@ -129,7 +129,7 @@ public class CameraTracker : MonoBehaviour
 			
 			//Dont track the ball if:
 			// ---- not launched yet
-			if(EZReplayManager.getCurrentMode() == 0 && !ballObject.IsInGame())
+			if(EZReplayManager.getCurrentMode() == EZReplayManager.MODE_STOPPED && !ballObject.IsInGame())
 				return;
 
 			if(tracking)

@@ -723,12 +723,12 @@ public class PlayerAI : MonoBehaviour
 		{
 			SetMovementState(MovementState.SERVICE);
 	        
-			if (serveType == 0 && timer > 1.50f )
+			if (serveType == 0 && timer > ManagerGame.SERVE_TIME )
 			{
 				serveAction = true;
 				success = !ErrorServe();
 			}
-			if (serveType == 1 && timer > 2.60f)
+			if (serveType == 1 && timer > ManagerGame.SERVE_SALTO_TIME)
 			{
 				serveAction = true;
 				success = !ErrorServe();
@@ -753,12 +753,12 @@ public class PlayerAI : MonoBehaviour
 
 				SetMovementState(MovementState.SERVICE);
 
-				if (serveType == 0 && serveTimer > 1.50f )
+				if (serveType == 0 && serveTimer > ManagerGame.SERVE_TIME )
 				{
 					serveAction = true;
 					success = serveSuccessful;
 				}
-				if (serveType == 1 && serveTimer > 2.60f)
+				if (serveType == 1 && serveTimer > ManagerGame.SERVE_SALTO_TIME)
 				{
 					serveAction = true;
 					success = serveSuccessful;

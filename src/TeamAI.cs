@@ -298,12 +298,12 @@ public class TeamAI {
                     float d1 = Vector3.Distance(players[1].transform.position, vBlock);
 
                     if(d0 < d1) {
-                        if(d0 < 1f) {
+                        if(d0 < PlayerAI.BLOCKING_DIST) {
                             iBlocker = 0;
                         }
                     }
                     else {
-                        if(d1 < 1f) {
+                        if(d1 < PlayerAI.BLOCKING_DIST) {
                             iBlocker = 1;
                         }
                     }
