@@ -599,15 +599,15 @@ public class ManagerGame : MonoBehaviour {
 		}
 		if (stateNext == GameState.STATE_REPLAY) {
 			managerGUI.FadeIn();
-			int currentTime = -1;
-			bool result = managerEvents.GetMostInterestingTime(ref currentTime,ref setTime);
+			int recorderPosition = -1;
+			bool result = managerEvents.GetMostInterestingTime(ref recorderPosition,ref setTime);
 			EZReplayManager.stop();
 			EZReplayManager.play(0,true,false,true);
 			ReplayFindBall();
 			if(result) {
-				EZReplayManager.seek(currentTime);			
+				EZReplayManager.seek(recorderPosition);			
 				if(verbose) {
-					Debug.LogWarning("replay seek " + currentTime);
+					Debug.LogWarning("replay seek " + recorderPosition);
 				}
 			}
 		}
