@@ -738,7 +738,7 @@ public class PlayerAI : MonoBehaviour
 		{
 			if (serveTimer == -1)
 			{
-				ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Serve;
+				ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Serve;
 				if (e.Matched(this))
 				{
 					serveSuccessful = e.GetSuccess(this);
@@ -838,7 +838,7 @@ public class PlayerAI : MonoBehaviour
 		}
 		else if (type == PlayerType.AI_GESTURE)
 		{
-			ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+			ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 			
 			if (e.Matched(this))
 			{
@@ -852,7 +852,7 @@ public class PlayerAI : MonoBehaviour
 	          
 		        	if (dist <= DIG_DIST)
 		        	{
-						ManagerGestureEvent next = ManagerGame.instance.managerGesture.m_Underarm;
+						ManagerGesture.GestureActions next = ManagerGame.instance.managerGesture.m_Underarm;
 						next.Enable(other);
 					
 					
@@ -912,7 +912,7 @@ public class PlayerAI : MonoBehaviour
 		if (type == PlayerType.AI_GESTURE)
 		{
 			nextSuccess = false;
-			ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+			ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 			if (e.Matched(this))
 			{
 				if (e.GetSuccess(this))
@@ -933,7 +933,7 @@ public class PlayerAI : MonoBehaviour
 		{
 			if (distanceToBall <= BAGHER_DIST && nextSuccess)
 			{
-				ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+				ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 				e.Enable(other);
 				
 				e = ManagerGame.instance.managerGesture.m_Overhand;
@@ -987,7 +987,7 @@ public class PlayerAI : MonoBehaviour
 		{
 			if (distanceToBall <= BAGHER_DIST && nextSuccess)
 			{
-				ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+				ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 				e.Enable(other);
 				
 				Vector3 t = other.positionCurrent;
@@ -1044,7 +1044,7 @@ public class PlayerAI : MonoBehaviour
 		if (type == PlayerType.AI_GESTURE)
 		{
 			nextSuccess = false;
-			ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+			ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 			if (e.Matched(this))
 			{
 				if (e.GetSuccess(this))
@@ -1065,7 +1065,7 @@ public class PlayerAI : MonoBehaviour
 		{
 			if (distanceToBall <= BAGHER_DIST && nextSuccess)
 			{
-				ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+				ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 				e.Enable(other);
 				
 				e = ManagerGame.instance.managerGesture.m_Overhand;
@@ -1119,7 +1119,7 @@ public class PlayerAI : MonoBehaviour
 		{
 			if (distanceToBall <= BAGHER_DIST && nextSuccess)
 			{
-				ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+				ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 				e.Enable(other);
 				
 				Vector3 t = other.positionCurrent;
@@ -1215,7 +1215,7 @@ public class PlayerAI : MonoBehaviour
 		}
 		else if (type == PlayerType.AI_GESTURE)
 		{
-			ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Overhand;
+			ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Overhand;
 			
 			if (e.Matched(this))
 			{
@@ -1326,7 +1326,7 @@ public class PlayerAI : MonoBehaviour
 		}
 		else if (type == PlayerType.AI_GESTURE)
 		{	
-			ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Underarm;
+			ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Underarm;
 			
 			if (e.Matched(this))
 			{
@@ -1403,7 +1403,7 @@ public class PlayerAI : MonoBehaviour
 		}
 		else if (type == PlayerType.AI_GESTURE)
 		{
-			ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Block;
+			ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Block;
 			
 			if (e.Matched(this))
 			{
@@ -1451,7 +1451,7 @@ public class PlayerAI : MonoBehaviour
 				serveTimer = -1;
 				
 				{
-					ManagerGestureEvent e = ManagerGame.instance.managerGesture.m_Serve;
+					ManagerGesture.GestureActions e = ManagerGame.instance.managerGesture.m_Serve;
 					e.Enable(this);
 				}
 			}
