@@ -588,7 +588,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 					print("scrl="+scrollPos+" choA="+gameManager.chooseTeamA);
 					// Since scrollPos was just reset to 0, the select button is disabled in phase
 					// 1 only when team 0 is chooseTeamA.
-					i.isButtonActive = (scrollPos == gameManager.chooseTeamA)?false:true;
+					i.isButtonActive = scrollPos != gameManager.chooseTeamA;
 				}
 			}
 		}
@@ -1191,7 +1191,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 						if(curSelectPhase == 0) item.isButtonActive = true;
 						else
 						{
-							item.isButtonActive = (scrollPos == gameManager.chooseTeamA)?false:true;
+							item.isButtonActive = scrollPos != gameManager.chooseTeamA;
 						}
 					}
 					PageChanged();
@@ -1234,7 +1234,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 				if(curSelectPhase == 0) next.isButtonActive = true;
 				else
 				{
-					next.isButtonActive = (scrollPos == gameManager.chooseTeamA)?false:true;
+					next.isButtonActive = scrollPos != gameManager.chooseTeamA;
 				}
 			}
 		}
@@ -1261,7 +1261,7 @@ public class ManagerMenu_xtr : MonoBehaviour
 				if(curSelectPhase == 0) next.isButtonActive = true;
 				else
 				{
-					next.isButtonActive = (scrollPos == gameManager.chooseTeamA)?false:true;
+					next.isButtonActive = scrollPos != gameManager.chooseTeamA;
 				}
 			}
 
