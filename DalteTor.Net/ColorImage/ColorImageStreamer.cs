@@ -27,7 +27,7 @@ namespace DalteTor.Net.ColorImage
             : base(new ColorImageStream(generator), new ContextEventHandler<ColorImageFrameReadyEventArgs>(ContextEventHandler<ColorImageFrameReadyEventArgs>.ContextSynchronizationMethod.Post))
         {
             _generator = generator;
-            _stream = Stream as ColorImageStream;
+            _stream = Stream;
             _helper = FrameHelper as FrameStateHelper<ColorImageStream, ColorImage, ColorImageFrameReadyEventArgs>;
         }
 
