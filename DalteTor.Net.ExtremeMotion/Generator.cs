@@ -21,7 +21,7 @@ namespace DalteTor.Net.ExtremeMotion
 
 		public DataStream DataStream
 		{
-			get { return _dataStreamer.Stream as DataStream; }
+			get { return _dataStreamer.Stream; }
 		}
 
 		#endregion

@@ -37,8 +37,8 @@ namespace DalteTor.Net.ExtremeMotion.Data
 			: base(new DataStream(generator), new ContextEventHandler<DataFrameReadyEventArgs>(ContextEventHandler<DataFrameReadyEventArgs>.ContextSynchronizationMethod.Post))
 		{
 			_generator = generator;
-			_helper = (FrameHelper as StreamerBase<DataStream, Skeleton[], DataFrameReadyEventArgs>.FrameStateHelper<DataStream, Skeleton[], DataFrameReadyEventArgs>);
-			_stream = (Stream as DataStream);
+			_helper = FrameHelper as FrameStateHelper<DataStream, Skeleton[], DataFrameReadyEventArgs>;
+			_stream = Stream;
 			_joints = new DALTETOR_Joint_s[Skeleton.JointTypeValues.Length];
 			_clientWarnings = new DALTETOR_WARNING_e[10];
 		}
