@@ -2398,9 +2398,7 @@ public class PlayerAI : MonoBehaviour
 	{
 		float x = -_hitter.team.teamSign * UnityEngine.Random.Range(4f,8f);
 		
-		Vector3 pos = new Vector3(x, 0, UnityEngine.Random.Range(-4f,4f));
-		
-		return pos;
+		return new Vector3(x, 0, UnityEngine.Random.Range(-4f,4f));
 	}
 	
 	public Vector3 AttackSuper(PlayerAI _hitter)

@@ -256,9 +256,7 @@ public class TeamAI {
     public Vector3 EvaluateBestOverhandPosition()
     {
         float x0 = teamSign * 2f;
-        Vector3 r = new Vector3(x0, 0, 0);
-
-        return r;
+        return new Vector3(x0, 0, 0);
     }
 
     public bool CanDig(PlayerAI _player, Vector3 _vBall)
